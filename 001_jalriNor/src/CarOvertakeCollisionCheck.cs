@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class CarOvertakeCollisionCheck : BaseBehaviour
+{
+	const float intervalTime=3;
+	Car car;
+	Motor motor;
+	bool isWillOvertaked;
+	float preTime;
+
+	void Start()
+	{
+		car=GetComponent<Car>();
+		collider.isTrigger=true;
+	}
+
+	void OnEnable()
+	{
+		isWillOvertaked=false;
+	}
+	
+	/// <summary>
+	/// An overtake is armed when the rider enters at speed 80 or more.
+	/// </summary>
+	public void OnTriggerEnter(Collider other)
+	{
+		if(other.collider.gameObject.layer==10)                                              
+		{
+			motor=other.GetComponent<Motor>();
+			if(motor!=null && motor.speed.magnitude>=80)
+			{
+				isWillOvertaked=true;
+			}
+		}
+	}
+	public void OnTriggerExit(Collider other)
+	{
+		// It counts on exit only if the rider is still at 80 or more. Any armed exit restarts the
+		// 3-second window, whether or not it counts.
+		if(other.collider.gameObject.layer==10 && isWillOvertaked&& Time.time>preTime+intervalTime)                                              
+		{
+			preTime=Time.time;
+			motor=other.GetComponent<Motor>();
+			if(motor!=null && motor.speed.magnitude>=80)
+			{
+				isWillOvertaked=false;
+				TUSingleton<MotorManager>.Singleton.userMotor.motor.OvertakeResult(other.transform.position);
+			}
+		}
+	}
+}

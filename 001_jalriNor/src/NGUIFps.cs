@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class NGUIFps : MonoBehaviour 
+{
+    public UILabel uiLabel;
+    public float updateInterval = 0.5f;
+
+    private float accum = 0;
+    private int frames = 0;
+    private float timeleft;
+
+    // Use this for initialization
+	void Start () 
+	{
+        // Replaces any label set in the Inspector with the UILabel on this object.
+        uiLabel = GetComponent<UILabel>();
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+	}
+}

@@ -1,0 +1,16 @@
+using jalriNor.Datas.Sqlites.Orm;
+using yx.Helpers;
+using UnityEngine;
+
+namespace jalriNor.Excel
+{
+    public partial class TrafficRiderGenerator : Generator
+    {
+        /// <summary>
+        /// Empty body; only the parameterless base Generator constructor runs here.
+        /// </summary>
+        public TrafficRiderGenerator()
+        {
+        }
+    }
+}
