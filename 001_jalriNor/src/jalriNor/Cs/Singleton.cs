@@ -1,0 +1,15 @@
+namespace jalriNor.Cs
+{
+    /// <summary>
+    /// A plain C# singleton, made on first use.
+    /// </summary>
+    public class Singleton<T> where T : class, new()
+    {
+        private static T instance;
+
+        public static T Instance
+        {
+            get { return instance ?? (instance = new T()); }
+        }
+    }
+}
