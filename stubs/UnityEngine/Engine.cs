@@ -29,6 +29,7 @@ namespace UnityEngine
         private static float fixedAccumulator;
         private static string pendingScene;
         private static AsyncOperation pendingOperation;
+        private static readonly List<Action> nextFrame = new List<Action>();
         internal static int frameCount;
 
         private sealed class InvokeEntry
@@ -37,6 +38,8 @@ namespace UnityEngine
         }
 
         internal static void Register(GameObject go) { live.Add(go); }
+        /// <summary>Runs <paramref name="action"/> at the start of the next frame.</summary>
+        internal static void AtNextFrame(Action action) { nextFrame.Add(action); }
         internal static IEnumerable<GameObject> LiveObjects() { return live.Where(g => !g.destroyed).ToArray(); }
 
         // ---------------------------------------------------------------- host driver
@@ -48,8 +51,9 @@ namespace UnityEngine
             for (int i = 0; i < frames && !Application.quitRequested; i++) Frame();
         }
 
-        /// <summary>Runs one frame: scene load, Start, FixedUpdate and physics, Update, Invoke,
-        /// coroutines, LateUpdate, OnGUI, end-of-frame coroutines, then the destroys.</summary>
+        /// <summary>Runs one frame: the actions queued for it, scene load, Start, FixedUpdate and
+        /// physics, Update, Invoke, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, then the
+        /// destroys.</summary>
         public static void Frame()
         {
             frameCount++;
@@ -58,6 +62,9 @@ namespace UnityEngine
             Time.frameDelta = FrameTime * Time.timeScale;
             Time.time += Time.frameDelta;
 
+            Action[] queued = nextFrame.ToArray();
+            nextFrame.Clear();
+            foreach (Action a in queued) a();
             AdvanceSceneLoad();
             RunStarts();
 
@@ -97,7 +104,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in live.ToArray()) if (go.transform.parent == null) DestroyNow(go);
-            live.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); timedDestroy.Clear();
+            live.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); timedDestroy.Clear(); nextFrame.Clear();
             Exceptions.Clear();
             fixedAccumulator = 0f; pendingScene = null; pendingOperation = null; frameCount = 0;
             Time.ResetAll();

@@ -143,6 +143,9 @@ namespace UnityEngine
             if (typesByName == null)
             {
                 typesByName = new Dictionary<string, Type>();
+                // A view may name a component whose assembly no code has touched yet (NGUI's).
+                foreach (string dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                    try { Assembly.Load(AssemblyName.GetAssemblyName(dll)); } catch (Exception) { }
                 foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
                 {
                     Type[] types;
