@@ -22,6 +22,14 @@ namespace Game.Tests
 
         private static bool Tap(GameObject go) { return UICamera.Press(go) && UICamera.Release(); }
 
+        /// <summary>A button with an NGUIClick, with the shared click gates open.</summary>
+        private static NGUIClick Clickable()
+        {
+            NGUIClick.sLastTime = 0f;
+            NGUIClick.sIsEnable = true;
+            return Button("ok", null).AddComponent<NGUIClick>();
+        }
+
         [Fact]
         public void TweenProgressFillsTheSpriteOnUnscaledTimeAndFinishesOnce()
         {
@@ -213,10 +221,8 @@ namespace Game.Tests
         [Fact]
         public void NGUIClickTakesOneClickPerTenthOfASecondAndNoneWhileDisabled()
         {
-            NGUIClick.sLastTime = 0f;
-            NGUIClick.sIsEnable = true;
-            GameObject go = Button("ok", null);
-            var click = go.AddComponent<NGUIClick>();
+            NGUIClick click = Clickable();
+            GameObject go = click.gameObject;
             int clicks = 0;
             click.onClick += (g, o) => clicks++;
             Engine.Step(0.2f);
@@ -246,10 +252,8 @@ namespace Game.Tests
         [Fact]
         public void NGUIClickSendsItsActionAndTellsTheHandlerOfPressAndDrag()
         {
-            NGUIClick.sLastTime = 0f;
-            NGUIClick.sIsEnable = true;
-            GameObject go = Button("ok", null);
-            var click = go.AddComponent<NGUIClick>();
+            NGUIClick click = Clickable();
+            GameObject go = click.gameObject;
             var receiver = new GameObject("page").AddComponent<Receiver>();
             click.target = receiver.gameObject;
             click.functionName = "OnOk";
