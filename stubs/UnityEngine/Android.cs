@@ -12,11 +12,11 @@ namespace UnityEngine
         public AndroidJavaException(string message) : base(message) { }
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         private readonly string className;
 
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        protected AndroidJavaObject(string className) { this.className = className; }
 
         public void Call(string methodName, params object[] args) { Invoke(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return (T)Invoke(methodName, args); }
@@ -27,8 +27,6 @@ namespace UnityEngine
             if (className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity") return (T)(object)new Activity();
             throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName);
         }
-
-        public void Dispose() { }
 
         internal virtual object Invoke(string methodName, object[] args)
         {
