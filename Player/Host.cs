@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -39,6 +40,20 @@ namespace Player
                     Input.SetKey(Key(h[0]), h.Length > 1 && h[1] == "on");
                     Engine.Frame();
                     return null;
+                case "tap":
+                    GameObject target = Find(arg);
+                    if (target == null || !UICamera.Press(target)) return "nothing to tap at " + arg + "\n";
+                    Engine.Frame();
+                    UICamera.Release(target);
+                    Engine.Frame();
+                    return null;
+                case "press":
+                    int space = arg.LastIndexOf(' ');
+                    GameObject held = space > 0 ? Find(arg.Substring(0, space)) : null;
+                    if (held == null) return "nothing to press at " + arg + "\n";
+                    if (arg.Substring(space + 1) == "on") UICamera.Press(held); else UICamera.Release(held);
+                    Engine.Frame();
+                    return null;
                 case "tilt":
                     Input.SetAcceleration(new Vector3(float.Parse(arg, CultureInfo.InvariantCulture), 0f, 0f));
                     return null;
@@ -57,12 +72,59 @@ namespace Player
             return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
         }
 
-        /// <summary>What a player would see.</summary>
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
+        /// <summary>The active object whose hierarchy path ends with <paramref name="path"/>; one a
+        /// finger can touch (with an enabled collider) first.</summary>
+        public static GameObject Find(string path)
+        {
+            var found = UnityEngine.Object.FindObjectsOfType<Transform>()
+                .Where(t => { string p = PathOf(t); return p == path || p.EndsWith("/" + path); })
+                .Select(t => t.gameObject).ToList();
+            return found.FirstOrDefault(g => g.GetComponent<Collider>() != null && g.GetComponent<Collider>().enabled) ?? found.FirstOrDefault();
+        }
+
+        private static bool Visible(Transform t)
+        {
+            float alpha = 1f;
+            for (Transform p = t; p != null; p = p.parent)
+            {
+                UIWidget w = p.GetComponent<UIWidget>();
+                if (w != null) alpha *= w.alpha;
+                if (p.localScale.x == 0f || p.localScale.y == 0f) return false;
+            }
+            return alpha > 0.01f;
+        }
+
+        /// <summary>What a player would see: each shown page with its labels, sprites and buttons,
+        /// then the 3D text of the scene.</summary>
         public static string Screen()
         {
             var sb = new StringBuilder();
-            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.transform.parent == null))
-                sb.AppendLine(go.name);
+            Transform root = GameObject.Find("TTUIRoot") != null ? GameObject.Find("TTUIRoot").transform : null;
+            if (root != null)
+                foreach (Transform page in root)
+                {
+                    if (!page.gameObject.activeInHierarchy || page.GetComponent<Camera>() != null) continue;
+                    sb.AppendLine("[" + page.name.Replace("(Clone)", "") + "]");
+                    foreach (Transform t in page.GetComponentsInChildren<Transform>())
+                    {
+                        if (t == page || !Visible(t)) continue;
+                        var parts = new List<string>();
+                        UILabel label = t.GetComponent<UILabel>();
+                        UISprite sprite = t.GetComponent<UISprite>();
+                        UIButton button = t.GetComponent<UIButton>();
+                        if (label != null && label.enabled && label.text != "") parts.Add("\"" + label.text + "\"");
+                        if (sprite != null && sprite.enabled) parts.Add("<" + sprite.spriteName + (sprite.fillAmount < 1f ? " " + Mathf.RoundToInt(sprite.fillAmount * 100f) + "%" : "") + ">");
+                        if (button != null) parts.Add(button.isEnabled ? "[button]" : "[button off]");
+                        if (parts.Count > 0) sb.AppendLine("  " + PathOf(t).Substring(PathOf(page).Length + 1) + " " + string.Join(" ", parts));
+                    }
+                }
+            foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+                sb.AppendLine("[3D] " + PathOf(text.transform) + " \"" + text.text + "\"");
             return sb.ToString();
         }
     }
