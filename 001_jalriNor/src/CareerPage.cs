@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using galmetra.SDK;
 using wh.Utility;
 using DG.Tweening;
-using yX.Cs;
+using jalriNor.Cs;
 
 public class CareerPage : TTUIPage
 {

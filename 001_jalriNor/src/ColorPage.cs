@@ -1,7 +1,7 @@
 using UnityEngine;
 using galmetra.SDK;
 using wh.Utility;
-using yX.Cs;
+using jalriNor.Cs;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using wh;
 using wh.Utility;
-using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 // Garage, Upgrade, Color, and Next Mode
 public class CommonDownPage : TTUIPage

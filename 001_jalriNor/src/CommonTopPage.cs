@@ -1,8 +1,6 @@
 using wh;
-using yX;
 using jalriNor.Legion.Routers.Common;
 using UnityEngine;
-using yX.Health.Dialogue.Client;
 using wh.Utility;
 
 /// <summary>

@@ -1,10 +1,8 @@
 using DG.Tweening;
 using wh;
-using yX;
 using jalriNor.Legion.Routers.Common;
 using UnityEngine;
-using yX.Health.Dialogue.Client;
-using yX.Cs;
+using jalriNor.Cs;
 
 public class ContinuePage : TTUIPage
 {

@@ -1,5 +1,4 @@
 using wh;
-using yX;
 using UnityEngine;
 using System;
 

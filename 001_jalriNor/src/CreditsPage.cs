@@ -1,4 +1,3 @@
-using yX;
 using galmetra.SDK;
 
 public class CreditsPage : TTUIPage

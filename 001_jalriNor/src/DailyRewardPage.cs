@@ -1,9 +1,7 @@
-using yX;
 using jalriNor.Excel;
 using jalriNor.Legion.Routers;
 using jalriNor.Legion.Routers.Common;
 using System.Collections.Generic;
-using yX.Health.Dialogue.Client;
 using wh.Utility;
 
 /// <summary>

@@ -1,9 +1,7 @@
 using wh;
-using yX;
 using UnityEngine;
 using jalriNor.Legion.Routers.Common;
-using yX.Cs;
-using yX.Health.Dialogue.Client;
+using jalriNor.Cs;
 
 /// <summary>
 /// Level-up dialog in two steps: the first OK grants the bonus, the second shows an unlocked bike
@@ -39,10 +37,10 @@ public class DialogPage : TTUIPage
             else
             {
                 // The rate page is offered at most once, and only after a successful race.
-                if (TUSingleton<GameControllor>.Singleton.gameResultState == GameResultState.Successful && !yX.Cs.Singleton<GameContext>.Instance.rate)
+                if (TUSingleton<GameControllor>.Singleton.gameResultState == GameResultState.Successful && !jalriNor.Cs.Singleton<GameContext>.Instance.rate)
                 {
                     TTUIPage.ShowPage<RatePage>();
-                    yX.Cs.Singleton<GameContext>.Instance.rate = true;
+                    jalriNor.Cs.Singleton<GameContext>.Instance.rate = true;
                 }
                 TTUIPage.ClosePage(this);
             }

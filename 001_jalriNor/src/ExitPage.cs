@@ -1,5 +1,4 @@
 using wh;
-using yX;
 using galmetra.SDK;
 using wh.Utility;
 

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using wh;
 using wh.Utility;
-using wh.GameSilo;
-using wh.Control;
 using galmetra.SDK;
 using UnityEngine;
 using jalriNor.Legion.Routers.Common;
 using jalriNor.Legion.Routers;
 using jalriNor.Excel;
-using yX.Cs;
+using jalriNor.Cs;
 
 /// <summary>
 /// Popup that picks the current limited-time offer from the LTOInfo table, keeps a shared countdown

@@ -1,7 +1,7 @@
 using UnityEngine;
 using galmetra.SDK;
-using yX.Unity;
-using yX.Cs;
+using jalriNor.Unity;
+using jalriNor.Cs;
 
 /// <summary>
 /// Per-scene session controller for one ride: owns pause and stop state, the end-of-ride flow and
@@ -215,19 +215,19 @@ public class GameControllor : TUSingleton<GameControllor>
 			tutorialPage.setActive = true;
 		// Logs a first play only when the player is on their furthest unlocked level.
 		if (TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevel == TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevelMax)
-			yX.Cs.Singleton<FlurryLogger>.Instance.Level_Play_First(TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevelMax.ToString());
+			jalriNor.Cs.Singleton<FlurryLogger>.Instance.Level_Play_First(TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevelMax.ToString());
 
         if (TUGlobalSingleton<GameGlobalData>.Singleton.gameMode.Equals("ENDLESS"))
         {
-            yX.Cs.Singleton<FlurryLogger>.Instance.Endless_statistics();
+            jalriNor.Cs.Singleton<FlurryLogger>.Instance.Endless_statistics();
         }
         else if (TUGlobalSingleton<GameGlobalData>.Singleton.gameMode.Equals("TIME TRAIL"))
         {
-            yX.Cs.Singleton<FlurryLogger>.Instance.TimeTrial_statistics();
+            jalriNor.Cs.Singleton<FlurryLogger>.Instance.TimeTrial_statistics();
         }
         else if (TUGlobalSingleton<GameGlobalData>.Singleton.gameMode.Equals("POLICE CHASE"))
         {
-            yX.Cs.Singleton<FlurryLogger>.Instance.PoliceChase_statistics();
+            jalriNor.Cs.Singleton<FlurryLogger>.Instance.PoliceChase_statistics();
         }
 	}
 
@@ -365,7 +365,7 @@ public class GameControllor : TUSingleton<GameControllor>
 		}
 
 		if(TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevelMax == 0)
-			yX.Cs.Singleton<FlurryLogger>.Instance.TutorialStage_Complete();
+			jalriNor.Cs.Singleton<FlurryLogger>.Instance.TutorialStage_Complete();
 		
 		if (gameResultState == GameResultState.Successful)
 		{
@@ -385,7 +385,7 @@ public class GameControllor : TUSingleton<GameControllor>
 					// pays 10% of the cash.
 					if(TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevel > TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevelMax)
 					{
-						yX.Cs.Singleton<FlurryLogger>.Instance.Level_Complete_First(TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevelMax.ToString());
+						jalriNor.Cs.Singleton<FlurryLogger>.Instance.Level_Complete_First(TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevelMax.ToString());
 						TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevelMax = TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevel;
 					}
 					else
@@ -413,7 +413,7 @@ public class GameControllor : TUSingleton<GameControllor>
 			missionCash=0;
 			totalCash=0;
 
-			yX.Cs.Singleton<FlurryLogger>.Instance.Level_Failed(TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevel.ToString());
+			jalriNor.Cs.Singleton<FlurryLogger>.Instance.Level_Failed(TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevel.ToString());
 		}
 
 		// Set before the subsystems stop, so the back key stops taking the running path.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using jalriNor.Unity;
-using jalriNor.Unity.Cache;
 
 public class GameEffectManager : TUSingleton<GameEffectManager> {
 

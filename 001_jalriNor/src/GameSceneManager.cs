@@ -138,10 +138,10 @@ public class GameSceneManager : TUGlobalSingleton<GameSceneManager>
 
         // The lists are cleared only after the Loading scene is up, so the next scene's Preload
         // fills empty lists.
-        yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadGameobjects.Clear ();
-        yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadUIs.Clear ();
-        yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadTextures.Clear ();
-        yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadAudios.Clear ();
+        jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadGameobjects.Clear ();
+        jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadUIs.Clear ();
+        jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadTextures.Clear ();
+        jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadAudios.Clear ();
 
         Debugger.Log(string.Format("scene: {0}!", levelName));
         operation = TUGlobalSingleton<ResourcesManager>.Singleton.LoadLevel(levelName, () => {
@@ -158,7 +158,7 @@ public class GameSceneManager : TUGlobalSingleton<GameSceneManager>
         if(preloadfunc != null)
             preloadfunc();
 
-        needLoadCount = yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadGameobjects.Count + yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadTextures.Count + yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadUIs.Count+ yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadAudios.Count;
+        needLoadCount = jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadGameobjects.Count + jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadTextures.Count + jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadUIs.Count+ jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadAudios.Count;
         // With nothing to preload, both counts are set to 1 so the progress sum neither divides by
         // zero nor gets stuck.
         if (needLoadCount == 0)
@@ -169,13 +169,13 @@ public class GameSceneManager : TUGlobalSingleton<GameSceneManager>
 
         gos.Clear();
 
-        for (int i = 0; i < yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadGameobjects.Count; i++)
+        for (int i = 0; i < jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadGameobjects.Count; i++)
         {
-            string path = yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadGameobjects[i];
+            string path = jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadGameobjects[i];
 
             // Each object is created once to warm it up, one per frame, then all are returned
             // together once every one exists.
-            GameObject go = yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.CreateEx(path, gameObjectPool);
+            GameObject go = jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.CreateEx(path, gameObjectPool);
             if(go)
                 gos.Add(go);
 			else
@@ -186,22 +186,22 @@ public class GameSceneManager : TUGlobalSingleton<GameSceneManager>
 
         for(int i = 0;i < gos.Count;i++)
         {
-            yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.DestroyEx(gos[i]);
+            jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.DestroyEx(gos[i]);
         }
 
-        for (int i = 0; i < yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadUIs.Count; i++)
+        for (int i = 0; i < jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadUIs.Count; i++)
         {
-            string path = yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadUIs[i];
+            string path = jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadUIs[i];
 
-            yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.DestroyEx(yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.CreateEx(path, uiPool));
+            jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.DestroyEx(jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.CreateEx(path, uiPool));
 
             loadCount++;
             yield return oneFrame;
         }
 
-        for (int i = 0; i < yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadTextures.Count; i++)
+        for (int i = 0; i < jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadTextures.Count; i++)
         {
-            string path = yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadTextures[i];
+            string path = jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadTextures[i];
 
 			if(TUGlobalSingleton<ResourcesManager>.Singleton.LoadImmediate<Texture2D>(path) == null)
                 Debugger.LogError(string.Format("asset wrong:{0}", path));
@@ -210,9 +210,9 @@ public class GameSceneManager : TUGlobalSingleton<GameSceneManager>
             yield return oneFrame;
         }
 
-        for (int i = 0; i < yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadAudios.Count; i++)
+        for (int i = 0; i < jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadAudios.Count; i++)
         {
-            string path = yX.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadAudios[i];
+            string path = jalriNor.Unity.SingletonScript<ObjectPoolProvider>.Instance.preloadAudios[i];
 
             if (TUGlobalSingleton<ResourcesManager>.Singleton.LoadImmediate<AudioClip>(path) == null)
                 Debugger.LogError(string.Format("asset wrong:{0}", path));

@@ -1,9 +1,9 @@
 using System;
-using yX.Cs;
+using jalriNor.Cs;
 using wh.Utility;
 using Song.Android;
 using galmetra.SDK;
-using yX.Unity;
+using jalriNor.Unity;
 using UnityEngine;
 using DG.Tweening;
 

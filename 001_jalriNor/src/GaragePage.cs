@@ -1,10 +1,8 @@
 using System;
 using wh;
-using wh.GameSilo;
-using wh.Control;
 using UnityEngine;
 using wh.Utility;
-using yX.Cs;
+using jalriNor.Cs;
 
 /// <summary>
 /// Garage screen that browses bikes with arrow buttons, shows their stats and price, and buys the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TDTK;
 using wh.Utility;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TDTK;
 
 /// <summary>
 /// Loading screen with a random tip; progress is set from outside in the 0 to 100 range and redrawn

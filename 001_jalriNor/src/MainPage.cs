@@ -1,6 +1,5 @@
 using UnityEngine;
 using wh.Utility;
-using wh.UI;
 
 /// <summary>
 /// Main menu page. It hides other pages when shown, and every button on it is looked up by child

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using wh.Utility;
 using jalriNor.Excel;
-using yX.Unity;
+using jalriNor.Unity;
 
 public class MissionInfoManager : TUSingleton<MissionInfoManager>
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using wh.Utility;
-using wh.UI;
 
 /// <summary>
 /// Mission screen on LAYER3, showing goals, star targets and the power rank needed.

@@ -1,9 +1,8 @@
 using System;
 using UnityEngine;
-using wh.UI;
 using wh.Utility;
 using galmetra.SDK;
-using yX.Cs;
+using jalriNor.Cs;
 
 
 /// <summary>

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using TUSDK;
 using DG.Tweening;
-using ICI.ICIUI;
 using wh.Utility;
-using yX.Cs;
-using yX.MONO;
+using jalriNor.Cs;
 
 /// <summary>
 /// Mode selection page. Career opens CareerPage; every other mode sets gameMode and gameWay and

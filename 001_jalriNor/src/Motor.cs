@@ -8,8 +8,8 @@ using DG.Tweening;
 using Random = UnityEngine.Random;
 using wh;
 using wh.Utility;
-using yX.Cs;
-using yX.Unity;
+using jalriNor.Cs;
+using jalriNor.Unity;
 
 public class Motor : Vehicle
 {

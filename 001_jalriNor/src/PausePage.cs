@@ -1,7 +1,5 @@
 using System;
-using ICI.ICIUI;
 using UnityEngine;
-using TUSDK;
 using wh.Utility;
 
 /// <summary>

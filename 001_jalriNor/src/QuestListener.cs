@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using jalriNor.Excel;
 using jalriNor.Legion.Routers;
 using DG.Tweening;
-using com.renveno.utils;
-using com.renveno.gameutils;
-using com.renveno.serviceprovider.mng;
-using yX.Cs;
-using yX.Unity;
+using jalriNor.Cs;
+using jalriNor.Unity;
 using wh.Utility;
 
 /// <summary>

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using TUSDK;
 using wh.Utility;
 using jalriNor.Excel;
 using jalriNor.Legion.Routers;
-using yX.Cs;
-using yX.MONO;
+using jalriNor.Cs;
 
 /// <summary>
 /// Daily quest list. quest_state holds comma-separated entries of the form
@@ -56,7 +54,7 @@ public class QuestPage : TTUIPage
         // The entry count fixes the row count, and row i needs a child "quest{i}"; three entries
         // use quest0 to quest2. FreshQuestInfo writes one slot per entry, so the count must not
         // grow after Awake.
-        string[] questDatas = yX.Cs.Singleton<GameContext>.Instance.quest_state.Split(',');
+        string[] questDatas = jalriNor.Cs.Singleton<GameContext>.Instance.quest_state.Split(',');
         dailyQuest = new DailyQuest(questDatas.Length);
         // Entries refer to quests by position, so entry index j reads questInfo[j] and must be
         // below the table size.
@@ -97,7 +95,7 @@ public class QuestPage : TTUIPage
     /// </summary>
     public static bool HasBonusUngot()
     {
-        string[] questDatas = yX.Cs.Singleton<GameContext>.Instance.quest_state.Split(',');
+        string[] questDatas = jalriNor.Cs.Singleton<GameContext>.Instance.quest_state.Split(',');
         for (int i = 0; i < questDatas.Length; i++)
         {
             string[] values = questDatas[i].Split('_');
@@ -110,7 +108,7 @@ public class QuestPage : TTUIPage
     }
     void FreshQuestInfo()
     {
-        string[] questDatas = yX.Cs.Singleton<GameContext>.Instance.quest_state.Split(',');
+        string[] questDatas = jalriNor.Cs.Singleton<GameContext>.Instance.quest_state.Split(',');
         for (int i = 0; i < questDatas.Length; i++)
         {
             string[] values = questDatas[i].Split('_');

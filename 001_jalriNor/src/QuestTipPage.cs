@@ -1,8 +1,6 @@
 using UnityEngine;
-using TUSDK;
 using wh.Utility;
 using jalriNor.Excel;
-using ICI.ICIUI;
 
 /// <summary>
 /// Fixed banner showing a finished quest's name. It closes itself when effect 1 finishes.

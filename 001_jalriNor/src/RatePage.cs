@@ -1,6 +1,4 @@
-using ICI.ICIUI;
 using UnityEngine;
-using TUSDK;
 using wh.Utility;
 
 /// <summary>

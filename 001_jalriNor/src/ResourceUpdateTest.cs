@@ -2,13 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using wh.Utility;
-using com.renveno.utils;
-using com.renveno.gameutils;
-using com.renveno.serviceprovider.mng;
-using yX.Drs;
 using jalriNor.Legion.Routers;
-using yX.Logcat;
-using yX.Unity;
+using jalriNor.Unity;
 using jalriNor.Excel;
 
 public class ResourceUpdateTest : MonoBehaviour

@@ -3,6 +3,7 @@ using UnityEngine;
 using wh;
 using wh.Utility;
 using galmetra.SDK;
+using jalriNor.Cs;
 
 /// <summary>
 /// Results screen. Effect stages 1 to 8 are chained through Finished callbacks, so each stage

@@ -1,13 +1,10 @@
 using System;
 using UnityEngine;
-using yX.Unity;
+using jalriNor.Unity;
 using wh.Utility;
 using jalriNor.Excel;
 using jalriNor.Legion.Entity;
 using jalriNor.Legion.Routers;
-using com.renveno.utils;
-using com.renveno.gameutils;
-using NodeCanvas.Framework;
 
 public class TimeOfDayControllor : TUSingleton<TimeOfDayControllor>
 {

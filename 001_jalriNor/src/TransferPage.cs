@@ -1,5 +1,4 @@
 using UnityEngine;
-using jalriNor.Legion.Velocity;
 
 public class TransferPage : TTUIPage
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
-using com.renveno.gameutils;
 using wh.Utility;
-using yX.Unity;
+using jalriNor.Unity;
 public class Vehicle : BaseBehaviour
 {
     public float width = 0;

@@ -1,4 +1,3 @@
-using jalriNor.Architecture.Managers;
 
 namespace TUI.Page
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using TUI.Page;
 using System;
 using Song;
-using jalriNor.Architecture.Managers;
 
 namespace galmetra.SDK
 {
@@ -57,7 +56,7 @@ namespace galmetra.SDK
             // The time arrives in seconds and is turned into milliseconds, e.g. "1700000000.5"
             // gives 1700000000500.
             var ms = double.Parse(serverTime) * 1000;
-            var dt = galmetra.Utility.TimeUtility.MSToDateTime(ms);
+            var dt = wh.Utility.TimeUtility.MSToDateTime(ms);
 
             // The time is stored only while the Main scene is active, and negative values are
             // ignored.

@@ -3,7 +3,7 @@ using jalriNor.Legion.Routers.Action;
 using yX.Datas.Sqlites.Orm;
 using yX.Datas.Excels;
 using jalriNor.Excel;
-using yX.Devs;
+using jalriNor.Devs;
 using System.Collections.Generic;
 
 using jalriNor.Legion.Controllers;

@@ -3,7 +3,7 @@ using jalriNor.Legion.Routers;
 using jalriNor.Legion.Routers.Action;
 
 using jalriNor.Legion.Controllers.Extensions;
-using yX.Cs;
+using jalriNor.Cs;
 using mCommon.yX.Legion.Controllers.Action;
 namespace jalriNor.Legion.Routers.Common
 {
