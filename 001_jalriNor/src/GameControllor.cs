@@ -240,7 +240,7 @@ public class GameControllor : TUSingleton<GameControllor>
 		if (state)
 		{
 			Time.timeScale = 0;
-			gameState = GameState.Puase;
+			gameState = GameState.Pause;
 		}
 		else
 		{

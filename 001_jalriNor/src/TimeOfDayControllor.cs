@@ -38,7 +38,7 @@ public class TimeOfDayControllor : TUSingleton<TimeOfDayControllor>
     }
     void Update()
     {
-        if (TUSingleton<GameControllor>.Singleton.gameState == GameControllor.GameState.Pause)
+        if (TUSingleton<GameControllor>.Singleton.gameState == GameState.Pause)
         {
             return;
         }

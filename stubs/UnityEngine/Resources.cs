@@ -42,7 +42,7 @@ namespace UnityEngine
                 : null;
             if (file == null) return null;
             Type made = type;
-            if (made == typeof(Object) || made.IsAbstract)
+            if (made == typeof(Object) || made.IsAbstract || made == typeof(Texture))
             {
                 switch (Path.GetExtension(file).ToLowerInvariant())
                 {
@@ -50,7 +50,7 @@ namespace UnityEngine
                     case ".wav": case ".mp3": case ".ogg": made = typeof(AudioClip); break;
                     case ".mat": made = typeof(Material); break;
                     case ".txt": case ".bytes": made = typeof(TextAsset); break;
-                    default: made = type.IsAbstract ? type : typeof(Object); break;
+                    default: made = type; break;
                 }
                 if (made.IsAbstract || !type.IsAssignableFrom(made)) return null;
             }

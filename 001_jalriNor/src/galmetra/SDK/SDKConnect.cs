@@ -28,8 +28,9 @@ namespace galmetra.SDK
 
         public int PORT_TOP = 12;
 
-        private void Awake()
+        public override void Awake()
         {
+            base.Awake();
             // Init runs in Awake, so jo is set before any Start method can call into the bridge.
             Init();
         }
