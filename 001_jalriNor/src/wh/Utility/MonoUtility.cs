@@ -27,6 +27,15 @@ namespace wh.Utility
             return AddComponent<BoxCollider>(go);
         }
 
+        /// <summary>
+        /// Gets or adds the NGUI button, with the collider that lets it be clicked.
+        /// </summary>
+        public static UIButton AddButton(GameObject go)
+        {
+            AddBoxCollider(go);
+            return AddComponent<UIButton>(go);
+        }
+
         public static bool RayCast(Vector3 origin, Vector3 direction, float distance, out RaycastHit hit, int layerMask)
         {
             return Physics.Raycast(origin, direction, out hit, distance, layerMask);
