@@ -1,5 +1,4 @@
 using jalriNor.Datas.Sqlites.Orm;
-using yx.Helpers;
 using UnityEngine;
 
 namespace jalriNor.Excel

@@ -2,9 +2,7 @@ using System;
 using jalriNor.Legion.Routers;
 using jalriNor.Legion.Routers.Action;
 
-using jalriNor.Legion.Controllers.Extensions;
-using yX.Cs;
-using mCommon.yX.Legion.Controllers.Action;
+using jalriNor.Cs;
 namespace jalriNor.Legion.Routers.Common
 {
 	/// <summary>
