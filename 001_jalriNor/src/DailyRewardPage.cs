@@ -168,7 +168,7 @@ public class DailyRewardPage : TTUIPage
                     rewardInfos[i].stateBg.spriteName = "btn7";
                     rewardInfos[i].stateOk.SetActiveRecursively(true);
                 }
-                else if (info.slist[i] == DailyBonusProvider.DailyBonusStatus.ENABLE_RECEIVE)
+                else if (info.slist[i] == DailyBonusProvider.DailyBonusStatus.RECEIVE_ENABEL)
                 {
                     rewardInfos[i].stateBg.spriteName = "btn7today";
                     rewardInfos[i].stateOk.SetActiveRecursively(false);
@@ -179,7 +179,7 @@ public class DailyRewardPage : TTUIPage
                     rewardInfos[i].stateBg.spriteName = "btn7";
                     rewardInfos[i].stateOk.SetActiveRecursively(false);
                 }
-                if (info.slist[i] == DailyBonusProvider.DailyBonusStatus.ENABLE_RECEIVE)
+                if (info.slist[i] == DailyBonusProvider.DailyBonusStatus.RECEIVE_ENABEL)
                 {
                     effectItem.Play(i + 1);
                 }
@@ -187,7 +187,7 @@ public class DailyRewardPage : TTUIPage
                 {
                     effectItem.Stop(i + 1);
                 }
-                if (info.slist[i] == DailyBonusProvider.DailyBonusStatus.ENABLE_RECEIVE)
+                if (info.slist[i] == DailyBonusProvider.DailyBonusStatus.RECEIVE_ENABEL)
                 {
                     rewardInfos[i].day.text = string.Format("TODAY");
                 }

@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using jalriNor.Excel;
 using jalriNor.Legion.Routers;
 using DG.Tweening;
-using com.renveno.utils;
-using com.renveno.gameutils;
-using com.renveno.serviceprovider.mng;
-using yX.Cs;
-using yX.Unity;
+using jalriNor.Cs;
+using jalriNor.Unity;
 using wh.Utility;
 
 /// <summary>
@@ -113,6 +110,8 @@ public class QuestListener : TUGlobalSingleton<QuestListener>
         string[] strs = str.Split(',');
         if (strs.Length > 0)
         {
+            // The previous draw's conditions stop first, or they would complete the new quests.
+            if (listeners != null) foreach (var listener in listeners) listener.StopListening(null);
             listeners = new GameContextBoolExpression[strs.Length];
             for (int i = 0; i < strs.Length; i++)
             {

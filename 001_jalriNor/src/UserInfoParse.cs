@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using wh.Utility;
-using com.renveno.gameutils;
-using jalriNor.Legion.Entity;
 using jalriNor.Excel;
 using jalriNor.Legion.Routers;
 

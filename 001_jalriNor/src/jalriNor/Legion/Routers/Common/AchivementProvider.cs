@@ -1,13 +1,10 @@
 using jalriNor.Legion.Routers;
 using jalriNor.Legion.Routers.Action;
-using yX.Datas.Sqlites.Orm;
-using yX.Datas.Excels;
+using jalriNor.Datas.Sqlites.Orm;
 using jalriNor.Excel;
-using yX.Devs;
+using jalriNor.Devs;
 using System.Collections.Generic;
 
-using jalriNor.Legion.Controllers;
-using mCommon.yX.Legion.Controllers.Action;
 
 
 

@@ -1,7 +1,7 @@
 using jalriNor.Legion.Routers;
 using jalriNor.Legion.Routers.Action;
-using yX.Cs;
-using yX.Devs;
+using jalriNor.Cs;
+using jalriNor.Devs;
 using wh.Utility;
 
 namespace jalriNor.Legion.Routers.Common
