@@ -28,6 +28,7 @@ namespace Game.Tests
         {
             RouterDefault.ModelIns = null;
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+            Directory.Delete(folder, true);
         }
 
         /// <summary>
@@ -199,6 +200,20 @@ namespace Game.Tests
             Assert.True(FlashSaleProvider.FlashSaleCountDown(24 * hour, start + 23 * hour, s => left = s));
             Assert.Equal(3600, left);
             Assert.False(FlashSaleProvider.FlashSaleCountDown(24 * hour, start + 24 * hour, null));
+        }
+    
+        [Fact]
+        public void AnAchievementIsSavedCompleteWhenItsConditionBecomesTrue()
+        {
+            AchivementProvider.SetModel(RouterDefault.ModelIns);
+            AchivementProvider.AchievementGroupsCheckStart("0");
+            GameContext.Instance.overtake_car = 100;
+            Restart();
+
+            AchivementProvider.SetModel(RouterDefault.ModelIns);
+            List<AchievementInfo> group = AchivementProvider.AchievementInfoGet("0");
+            Assert.True(group[0].isComplete);
+            Assert.False(group[1].isComplete);
         }
     }
 }
