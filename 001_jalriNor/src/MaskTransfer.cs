@@ -15,7 +15,7 @@ public class MaskTransfer : TUSingleton<MaskTransfer> {
 	/// Requests are only queued here; Update shows them one at a time. Types other than Crash and
 	/// Settlement queue nothing.
 	/// </summary>
-	public void OnShow(TransferType type, float _durtion, Action func, Action func1) {
+	public void OnShow(TransferType type, float _durtion, Action func, Action func1 = null) {
 		if (type == TransferType.Crash) {
 			transfers.Add(new Transfer(_durtion, MaskType.Once4_2_4, func, func1));
 		} else if (type == TransferType.Settlement) {

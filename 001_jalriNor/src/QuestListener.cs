@@ -110,6 +110,8 @@ public class QuestListener : TUGlobalSingleton<QuestListener>
         string[] strs = str.Split(',');
         if (strs.Length > 0)
         {
+            // The previous draw's conditions stop first, or they would complete the new quests.
+            if (listeners != null) foreach (var listener in listeners) listener.StopListening(null);
             listeners = new GameContextBoolExpression[strs.Length];
             for (int i = 0; i < strs.Length; i++)
             {

@@ -3,7 +3,6 @@ using UnityEngine;
 using jalriNor.Unity;
 using wh.Utility;
 using jalriNor.Excel;
-using jalriNor.Legion.Entity;
 using jalriNor.Legion.Routers;
 
 public class TimeOfDayControllor : TUSingleton<TimeOfDayControllor>

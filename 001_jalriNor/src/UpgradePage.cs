@@ -53,7 +53,7 @@ public class UpgradePage : TTUIPage
         commonTopPage.FreshMoney();
 
         commonDownPage = TUSingleton<UICommon>.Singleton.ShowCommonDownPage();
-        commonDownPage.FreshTip(CommonDownPage.TipType.Upgrade);
+        commonDownPage.FreshTip(1);
 
         FreshBikeInfo();
 

@@ -60,7 +60,7 @@ namespace galmetra.SDK
 
             // The time is stored only while the Main scene is active, and negative values are
             // ignored.
-            if (ms >= 0 && GameSceneManager.Singleton.curScene == GameSceneManager.SceneName.Main)
+            if (ms >= 0 && GameSceneManager.Singleton.curScene == GameSceneManager.SceneType.Main)
             {
                 Debugger.Log(string.Format("GetServerTime: {0}, {1}", ms, dt));
                 GameGlobalData.Singleton.nowMS = ms;

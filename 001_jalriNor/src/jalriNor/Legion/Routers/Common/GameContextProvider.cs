@@ -2,9 +2,7 @@ using System;
 using jalriNor.Legion.Routers;
 using jalriNor.Legion.Routers.Action;
 
-using jalriNor.Legion.Controllers.Extensions;
 using jalriNor.Cs;
-using mCommon.yX.Legion.Controllers.Action;
 namespace jalriNor.Legion.Routers.Common
 {
 	/// <summary>
