@@ -17,6 +17,9 @@ namespace Player
         public static void Boot()
         {
             Engine.Reset();
+            new GameObject("UnityHandler").AddComponent<galmetra.SDK.UnityHandler>();
+            new GameObject("ResourceUpdate").AddComponent<ResourceUpdateTest>();
+            TUI.Page.TTUIBind.Singleton.Bind();
             Engine.Frame();
         }
 
