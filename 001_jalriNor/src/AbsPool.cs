@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Instances are named "&lt;asset name&gt;@&lt;index&gt;"; DestroyEx and ReleasePool read the pool
+/// Instances are named "&lt;path&gt;@&lt;index&gt;"; DestroyEx and ReleasePool read the pool
 /// key and slot back from that name.
 /// </summary>
 public abstract class AbsPool<T> : MonoBehaviour where T : UnityEngine.Object {
@@ -124,7 +124,7 @@ public abstract class AbsPool<T> : MonoBehaviour where T : UnityEngine.Object {
                 instantiate = Instantiate(t) as T;
                 // Count before Add, so indices run 0, 1, 2.
                 int index = GetIndex(objName);
-                instantiate.name = string.Format("{0}@{1}", t.name, index);
+                instantiate.name = string.Format("{0}@{1}", objName, index);
                 PoolItemInit(instantiate);
                 // New instances start hidden and inactive until CreateEx hands them out.
                 PoolItemHide(instantiate);
@@ -144,7 +144,7 @@ public abstract class AbsPool<T> : MonoBehaviour where T : UnityEngine.Object {
                 t = AssetBundleLoad(objName);
                 instantiate = Instantiate(t) as T;
                 int index = GetIndex(objName);
-                instantiate.name = string.Format("{0}@{1}", t.name, index);
+                instantiate.name = string.Format("{0}@{1}", objName, index);
                 PoolItemInit(instantiate);
                 PoolItemHide(instantiate);
                 Item item = new Item(index, instantiate, false);

@@ -23,7 +23,7 @@ public class LensFlareManager : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         float curAngle = camera.transform.eulerAngles.y;
-        // isReserve swaps full and off, but the ramps are the same for both.
+        // isReserve swaps full and off, and turns the ramps round with them.
         if (curAngle < r1 || curAngle > r4)
         {
             if (!isReserve)
@@ -39,12 +39,12 @@ public class LensFlareManager : MonoBehaviour {
         if (curAngle < r2)
         {
             // At 75 degrees this gives lightV * 15 / 30 = 0.5 * lightV.
-            gameObject.GetComponent<LensFlare>().brightness = lightV * (curAngle - r1) / (r2 - r1);
+            gameObject.GetComponent<LensFlare>().brightness = lightV * (isReserve ? r2 - curAngle : curAngle - r1) / (r2 - r1);
             return;
         }
         if (curAngle > r3)
         {
-            gameObject.GetComponent<LensFlare>().brightness = lightV * (r4 - curAngle) / (r4 - r3);
+            gameObject.GetComponent<LensFlare>().brightness = lightV * (isReserve ? curAngle - r3 : r4 - curAngle) / (r4 - r3);
             return;
         }
         if (!isReserve)

@@ -76,11 +76,13 @@ namespace UnityEngine
                 if (t2 < tMax) tMax = t2;
                 if (tMin > tMax) return false;
             }
+            // A ray that starts inside the box does not hit it, as in Unity.
+            if (axisHit < 0) return false;
             Vector3 n = Vector3.zero;
-            if (axisHit >= 0) n[axisHit] = sign;
+            n[axisHit] = sign;
             hitInfo.distance = tMin;
             hitInfo.point = ray.origin + ray.direction * tMin;
-            hitInfo.normal = axisHit >= 0 ? transform.TransformDirection(n).normalized : -ray.direction;
+            hitInfo.normal = transform.TransformDirection(n).normalized;
             hitInfo.collider = this;
             return true;
         }

@@ -16,6 +16,16 @@ namespace jalriNor.Legion.Routers
         {
             actions[name] = action;
         }
+
+        /// <summary>
+        /// The action registered under name (one of the provider's ACTION_ names), or null.
+        /// </summary>
+        public IAction GetAction(string name)
+        {
+            IAction action;
+            actions.TryGetValue(name, out action);
+            return action;
+        }
     }
 
     /// <summary>

@@ -37,7 +37,7 @@ namespace jalriNor.Legion.Routers.Common
         public AchivementProvider(SqliteOrmModel model)
         {
             mModel = model;
-
+            RegisterActions();
         }
 
 
@@ -60,8 +60,8 @@ namespace jalriNor.Legion.Routers.Common
         static Dictionary<string,List<AchievementListerInfo>> achievmentsDic
             = new Dictionary<string,List<AchievementListerInfo>>();
         /// <summary>
-        /// Reset to false after an achievement completes, so the next query or monitor call reloads
-        /// from the database.
+        /// Set once the cache is loaded. A completion updates the cached row itself, so the cache
+        /// stays current and the listeners started on it can still be stopped.
         /// </summary>
         static bool hasInit = false;
 
@@ -176,8 +176,6 @@ namespace jalriNor.Legion.Routers.Common
                     {
                         info.achievement.isComplete = true;
                         mModel.Update<AchievementInfo>(info.achievement);
-                        // Marks the cache stale so the next call reloads the updated rows.
-                        hasInit = false;
                     }
                 });
             }
