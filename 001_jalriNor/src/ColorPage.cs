@@ -33,7 +33,7 @@ public class ColorPage : TTUIPage
 
 	/// <summary>
 	/// Set by the purchase button. It makes the next ResetPaintMaterials skip the revert once, then
-	/// it is cleared.
+	/// it is cleared, as it is by the next swatch click.
 	/// </summary>
 	bool comfirmColored;
 
@@ -55,7 +55,7 @@ public class ColorPage : TTUIPage
         public Color srcCol;
 
         /// <summary>
-        /// Records the bike's saved colour as the revert target and paints it straight away.
+        /// Paints the bike's saved colour straight away; Reset paints the colour saved at that time.
         /// </summary>
         public MotoPaintMaterialInfo(Material _mat)
         {
@@ -71,7 +71,7 @@ public class ColorPage : TTUIPage
 
         public void Reset()
         {
-            mat.SetColor("_MainTint", srcCol);
+            mat.SetColor("_MainTint", cols[TUSingleton<MotorParse>.Singleton.curMotor.color.Get()]);
         }
     }
     public ColorPage()
@@ -197,10 +197,11 @@ public class ColorPage : TTUIPage
             // previews and updates the label, and nothing is saved.
             EventDelegate.Set(csi.btn.onClick, () =>
             {
-                csi.selected.enabled = true;
                 selectColor.selected.enabled = false;
+                csi.selected.enabled = true;
 
                 selectColor = csi;
+                comfirmColored = false;
 
                 FreshColor();
 
