@@ -51,10 +51,12 @@ namespace Player
                     Engine.Frame();
                     return null;
                 case "press":
-                    int space = arg.LastIndexOf(' ');
-                    GameObject held = space > 0 ? Find(arg.Substring(0, space)) : null;
+                    string[] p = arg.Split(' ');
+                    int s = p.Length >= 4 && (p[p.Length - 3] == "on" || p[p.Length - 3] == "off") ? p.Length - 3 : p.Length - 1;
+                    Vector2? at = s < p.Length - 1 ? new Vector2(float.Parse(p[s + 1], CultureInfo.InvariantCulture), float.Parse(p[s + 2], CultureInfo.InvariantCulture)) : (Vector2?)null;
+                    GameObject held = s > 0 ? Find(string.Join(" ", p, 0, s)) : null;
                     if (held == null) return "nothing to press at " + arg + "\n";
-                    if (arg.Substring(space + 1) == "on") UICamera.Press(held); else UICamera.Release(held);
+                    if (p[s] == "on") UICamera.Press(held, at); else UICamera.Release(held, at);
                     Engine.Frame();
                     return null;
                 case "tilt":

@@ -337,11 +337,11 @@ public class ModeDailogPage : TTUIPage
             nextFreeText.enabled = true;
             
             // The countdown ignores time scale, so it keeps running while the game is paused or
-            // slowed. The label is rewritten on every tick.
+            // slowed. The label is rewritten on every tick, and the start turns free when it runs out.
             TUSingleton<SmartTimer>.Singleton.SubscribePool(SmartTimer.TimerName.ModeFreeTime, surplusTime, false, TimeEventType.IngoreTimeScale).OnUpdate(e =>
             {
                 nextFreeText.text = string.Format("NEXT FREE IN: {0}", TimeUtility.TimeToString(e.surplusTimeRound, true, true, true, ':'));
-            }).Start();
+            }).OnComplete(() => { FreshNextFree(); FreshFreeStartButton(); }).Start();
         }
     }
 }

@@ -81,7 +81,11 @@ public class UICamera : MonoBehaviour
     /// <summary>Screen position of the last touch, in pixels.</summary>
     public static Vector2 lastTouchPosition;
 
+    /// <summary>How far a touch may move, in pixels, and still click what it pressed.</summary>
+    public static float touchClickThreshold = 40f;
+
     private static readonly List<GameObject> held = new List<GameObject>();
+    private static readonly Dictionary<GameObject, Vector2> pressedAt = new Dictionary<GameObject, Vector2>();
 
     /// <summary>The Camera of the first live UICamera, or null.</summary>
     public static Camera mainCamera
@@ -97,27 +101,29 @@ public class UICamera : MonoBehaviour
 
     /// <summary>Host (stand-in only): a finger goes down on <paramref name="target"/>. It reaches
     /// the target, as a raycast would on a device, only if the target is active and has an enabled
-    /// collider; then the target gets OnPress(true). False when the touch hit nothing.</summary>
-    public static bool Press(GameObject target)
+    /// collider; then the target gets OnPress(true). False when the touch hit nothing. The finger
+    /// is at <paramref name="at"/> when given, else over the target.</summary>
+    public static bool Press(GameObject target, Vector2? at = null)
     {
         if (target == null || !target.activeInHierarchy || target.collider == null || !target.collider.enabled) return false;
-        lastTouchPosition = ScreenPosition(target);
+        lastTouchPosition = pressedAt[target] = at ?? ScreenPosition(target);
         held.Add(target);
         Notify(target, "OnPress", true);
         return true;
     }
 
     /// <summary>Host (stand-in only): the finger on <paramref name="target"/> (the last one put
-    /// down when null) comes up over the same object: OnPress(false), then OnClick. False when no
-    /// such finger is down.</summary>
-    public static bool Release(GameObject target = null)
+    /// down when null) comes up over the same object: OnPress(false), then OnClick unless it moved
+    /// past touchClickThreshold (a drag). False when no such finger is down. The finger comes up at
+    /// <paramref name="at"/> when given.</summary>
+    public static bool Release(GameObject target = null, Vector2? at = null)
     {
         held.RemoveAll(g => !g);
         if (target == null && held.Count > 0) target = held[held.Count - 1];
         if (target == null || !held.Remove(target)) return false;
-        lastTouchPosition = ScreenPosition(target);
+        lastTouchPosition = at ?? ScreenPosition(target);
         Notify(target, "OnPress", false);
-        Notify(target, "OnClick", null);
+        if ((lastTouchPosition - pressedAt[target]).magnitude <= touchClickThreshold) Notify(target, "OnClick", null);
         return true;
     }
 
