@@ -195,7 +195,7 @@ namespace Game.Tests
             Assert.Equal("CAREER", GameGlobalData.Singleton.gameMode);
             Assert.Equal(0, GameGlobalData.Singleton.userMissionLevel);
 
-            GameContext.Instance.usermissionindex = 2;
+            GameContext.Instance.usermissionindex = 10;
             MissionInfo first = RouterDefault.ModelIns.SelectAll<MissionInfo>()[0];
             first.HighScore = 2500;
             RouterDefault.ModelIns.Update<MissionInfo>(first);
@@ -204,9 +204,11 @@ namespace Game.Tests
             Assert.Contains("career0/career_0/career_bg <career>", screen);
             Assert.Contains("career0/career_0/career_star_bg2 <icon_starb2>", screen);
             Assert.Contains("career0/career_0/career_star_bg3 <icon_stargrey>", screen);
-            Assert.Contains("career0/career_2/career_bg <careerspecial>", screen);
-            screen = Run("tap career0/career_1\nwait 1\nscreen");
-            Assert.Contains("need_txt \"[4A4A4A]RANK NEED:[-][FF0000]100[-]/[FFFFFF]105[-]\"", screen);
+            Assert.Contains("career1/career_1/career_bg <careerspecial>", screen);
+            Assert.Contains("career/page/2 <icon_tip1>", screen);
+            Assert.Contains("career/page/5 <icon_tip>", screen);
+            screen = Run("tap career1/career_0\nwait 1\nscreen");
+            Assert.Contains("need_txt \"[4A4A4A]RANK NEED:[-][FF0000]100[-]/[FFFFFF]145[-]\"", screen);
             Assert.Contains("mission_down/upgrade [button]", screen);
             Assert.DoesNotContain("mission_down/start", screen);
             Assert.Contains("modename_txt \"UPGRADE\"", Run("tap mission_down/upgrade\nwait 1\nscreen"));
