@@ -1,5 +1,6 @@
 -- The shipped game data: plain invented rows. Road sections: Map/Road1, Map/Road2 (templates
--- Mission/Road1_0, Mission/Road1_1, Mission/Road2_0); traffic cars: Car/Sedan, Car/Truck, Car/Bus, Car/Jeep.
+-- Mission/Road1_0, Mission/Road1_1, Mission/Road2_0, and Mission/Road1_2 with a police car for the
+-- police chase); traffic cars: Car/Sedan, Car/Truck, Car/Bus, Car/Jeep, Car/Police.
 
 INSERT INTO DbInfo VALUES
 ('steer', 'Lift'),
@@ -27,7 +28,8 @@ INSERT INTO CarParameter VALUES
 ('Sedan', 1800, 4500, 'car_sedan'),
 ('Truck', 2500, 8000, 'car_truck'),
 ('Bus', 2500, 11000, 'car_bus'),
-('Jeep', 1900, 4700, 'car_jeep');
+('Jeep', 1900, 4700, 'car_jeep'),
+('Police', 1900, 4800, 'car_police');
 
 INSERT INTO MissionInfo VALUES
 (1, 'LEVEL 1', 0, 'Finish', 'RIDE 2 KM, EACH KM IN 45 S', 2, 'Road1_0,Road1_1,Road2_0,Road1_0', 100, 3000, 2000, 1000, 'Sun_0', 'icon_sun', 'morning', '45_45', '1_3_0.5', 200, 0),
@@ -77,9 +79,9 @@ INSERT INTO MissionInfo VALUES
 (45, 'LEVEL 45', 1, 'Bonus', 'STAY ON THE ROAD 140 S, OVERTAKES EARN CASH', 140, 'Road2_0,Road1_0,Road1_1,Road2_0/2_150_12,Road1_0', 320, 11800, 8600, 5400, 'Sun_0', 'icon_sun', 'night', '60', '1_3_0.5', 1080, 0);
 
 INSERT INTO PolicemodeInfo VALUES
-(1, 'CITY CHASE', 0, 'Road1_0,Road1_1/1_200_15,Road2_0,Road1_0', 5000, 3000, 1500, 2, 'Sun_0', 'moon', 'cash_800', 'cash_500', 'cash_200', 'gold,2_3_5'),
-(2, 'NIGHT CHASE', 1, 'Road2_0,Road1_0/2_200_15,Road1_1,Road2_0', 5000, 3000, 1500, 2, 'Rain_0.5', 'night', 'cash_800', 'cash_500', 'cash_200', 'gold,2_3_5'),
-(3, 'MORNING CHASE', 0, 'Road1_1,Road2_0,Road1_0/1_200_15,Road1_1', 5000, 3000, 1500, 2, 'Sun_0', 'morning', 'cash_800', 'cash_500', 'cash_200', 'gold,2_3_5');
+(1, 'CITY CHASE', 0, 'Road1_0,Road1_2,Road1_1/1_200_15,Road1_2', 5000, 3000, 1500, 2, 'Sun_0', 'moon', 'cash_800', 'cash_500', 'cash_200', 'gold,2_3_5'),
+(2, 'NIGHT CHASE', 1, 'Road2_0,Road1_2,Road1_0/2_200_15,Road1_2', 5000, 3000, 1500, 2, 'Rain_0.5', 'night', 'cash_800', 'cash_500', 'cash_200', 'gold,2_3_5'),
+(3, 'MORNING CHASE', 0, 'Road1_1,Road1_2,Road1_0/1_200_15,Road1_2', 5000, 3000, 1500, 2, 'Sun_0', 'morning', 'cash_800', 'cash_500', 'cash_200', 'gold,2_3_5');
 
 INSERT INTO EndlessmodeInfo VALUES
 (1, 6000, 4000, 2000, 2, 'gold_5', 'cash_600', 'cash_300', 'cash,300_500_800');

@@ -31,6 +31,8 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
 
+        public Collider() { Physics.colliders.Add(this); }
+
         public Rigidbody attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
 
         /// <summary>The box in the collider's own space (centre and size, before its transform).</summary>
@@ -52,12 +54,14 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Ray against the collider's box in its own space; true with the hit distance.</summary>
+        /// <summary>Ray against the collider's box in its own space; true with the hit distance. As in
+        /// Unity, a ray that starts inside the collider does not hit it.</summary>
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
             Bounds local = LocalBox;
             Vector3 o = transform.InverseTransformPoint(ray.origin);
+            if (local.Contains(o)) return false;
             Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
             float tMin = 0f, tMax = maxDistance;
             int axisHit = -1; float sign = 0f;
@@ -136,10 +140,13 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         public const int AllLayers = ~0;
         private static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        /// <summary>Every collider made; the live, active and enabled ones take part.</summary>
+        internal static List<Collider> colliders = new List<Collider>();
 
         private static IEnumerable<Collider> ActiveColliders()
         {
-            return Object.FindObjectsOfType<Collider>().Where(c => c.enabled);
+            colliders.RemoveAll(c => c.destroyed || (c.gameObject != null && c.gameObject.destroyed));
+            return colliders.Where(c => c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy).ToArray();
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, out RaycastHit h, Mathf.Infinity, DefaultRaycastLayers); }
@@ -158,9 +165,9 @@ namespace UnityEngine
             if (direction.sqrMagnitude == 0f) return false;
             var ray = new Ray(origin, direction);
             bool found = false;
-            foreach (Collider c in ActiveColliders())
+            foreach (Collider c in colliders)
             {
-                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if (c.gameObject == null || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.enabled || c.destroyed || !c.gameObject.activeInHierarchy) continue;
                 if (c.Raycast(ray, out RaycastHit h, distance) && (!found || h.distance < hitInfo.distance))
                 {
                     hitInfo = h;
@@ -184,12 +191,13 @@ namespace UnityEngine
         {
             Collider[] all = ActiveColliders().ToArray();
             var now = new HashSet<(Collider, Collider)>();
-            var boxes = all.ToDictionary(c => c, c => c.bounds);
+            var boxes = new Dictionary<Collider, Bounds>();
+            Func<Collider, Bounds> box = c => boxes.TryGetValue(c, out Bounds b) ? b : (boxes[c] = c.bounds);
             foreach (Collider a in all.Where(c => c.attachedRigidbody != null))
                 foreach (Collider b in all)
                 {
                     if (a == b || (!a.isTrigger && !b.isTrigger) || a.attachedRigidbody == b.attachedRigidbody) continue;
-                    if (boxes[a].Intersects(boxes[b])) now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
+                    if (box(a).Intersects(box(b))) now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
                 }
             foreach (var pair in now.ToArray())
                 Send(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
@@ -216,6 +224,6 @@ namespace UnityEngine
                         if (c is MonoBehaviour mb && mb.enabled && !mb.destroyed) Engine.Call(mb, message, other);
         }
 
-        internal static void ResetAll() { touching.Clear(); }
+        internal static void ResetAll() { touching.Clear(); colliders.Clear(); }
     }
 }

@@ -40,11 +40,12 @@ public enum Period
 }
 
 /// <summary>
-/// Layers by number: cars are 9, the rider 10, the road edges 11, the ground 15.
+/// Layers by number: cars are 9 (Motorcycle: the traffic, which goes back to the pool when its road
+/// section is gone), the rider 10, the road edges 11, the ground 15.
 /// </summary>
 public enum Layers
 {
-    Motorcycle = 10
+    Motorcycle = 9
 }
 
 public class FacadeAndroidVariable

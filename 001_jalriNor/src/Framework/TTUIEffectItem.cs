@@ -43,7 +43,7 @@ public class TTUIEffectItem
         playing.Remove(step);
         foreach (UITweener tween in Step(step))
         {
-            tween.ResetToBeginning();
+            tween.tweenFactor = 0f;
             tween.enabled = false;
         }
     }
