@@ -33,7 +33,7 @@ public class MotorMonitorCombo : MotorMonitor
             })
             .OnComplete(() =>
             {
-                TUSingleton<GameControllor>.Singleton.GameOver(GameResultState.Failed);
+                TUSingleton<GameControllor>.Singleton.GameOver(GameResultState.Overtime);
             })
             .Start();
     }

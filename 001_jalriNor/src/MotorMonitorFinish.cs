@@ -21,8 +21,8 @@ public class MotorMonitorFinish : MotorMonitor
         {
             ingamePage = TTUIPage.GetPageInstance<InGamePage>();
         }
-        // Stage checks are skipped while the state is GameIn and until the in-game page exists.
-        if (ingamePage == null || TUSingleton<GameControllor>.Singleton.gameState == GameState.GameIn)
+        // Stage checks are skipped until the in-game page exists and once the ride has stopped.
+        if (ingamePage == null || TUSingleton<GameControllor>.Singleton.gameState == GameState.Stop)
         {
             return;
         }
@@ -72,7 +72,7 @@ public class MotorMonitorFinish : MotorMonitor
             {
                 if (!this.isArrivedTarget)
                 {
-                    TUSingleton<GameControllor>.Singleton.GameOver(GameResultState.Failed);
+                    TUSingleton<GameControllor>.Singleton.GameOver(GameResultState.Overtime);
                 }
             })
             .Start();

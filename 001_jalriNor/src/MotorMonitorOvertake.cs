@@ -32,7 +32,7 @@ public class MotorMonitorOvertake : MotorMonitor
             })
             .OnComplete(() =>
             {
-                TUSingleton<GameControllor>.Singleton.GameOver(GameResultState.Failed);
+                TUSingleton<GameControllor>.Singleton.GameOver(GameResultState.Overtime);
             })
             .Start();
     }

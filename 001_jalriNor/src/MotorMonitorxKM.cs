@@ -31,7 +31,7 @@ public class MotorMonitorxKM : MotorMonitor
             })
             .OnComplete(() =>
             {
-                TUSingleton<GameControllor>.Singleton.GameOver(GameResultState.Failed);
+                TUSingleton<GameControllor>.Singleton.GameOver(GameResultState.Overtime);
             })
             .Start();
     }
