@@ -229,5 +229,181 @@ namespace Game.Tests
             Assert.Equal(1, Singleton<GameContext>.Instance.time_trial_times);
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void EachCareerMissionTypeIsWonByItsGoalAndLostWhenItsTimeRunsOut()
+        {
+            Boot();
+            // Levels 1 to 5 are Finish (2 km), Overtake (10), xKM (1.5 km), Combo (4) and Bonus (60 s).
+            System.Action[] goals =
+            {
+                () => Bike.mileage = 1995f,
+                () => Monitor.overtakeNum = 10,
+                () => Bike.mileage = 1500f,
+                () => Monitor.continueOvertakeNum = 4,
+                () => RunOutOfTime(),
+            };
+            for (int level = 0; level < goals.Length; level++)
+            {
+                Ride("CAREER", level);
+                Assert.Equal(new[] { "Finish", "Overtake", "xKM", "Combo", "Bonus" }[level], TUSingleton<MissionParse>.Singleton.GetCurrentMissionType());
+                Run("press ingame_oil_panel on\nwait 1");
+                goals[level]();
+                Assert.True(WaitFor(() => TTUIPage.GetPageInstance<SettlementPage>() != null, 3f), "level " + level);
+                Assert.Equal(GameResultState.Successful, Game.gameResultState);
+                Assert.Equal(level + 1, G.userMissionLevelMax);
+                if (level == 4) break;
+
+                Ride("CAREER", level);
+                RunOutOfTime();
+                Assert.Equal(GameResultState.Overtime, Game.gameResultState);
+                Run("tap continue_no");
+                Assert.True(WaitFor(() => TTUIPage.GetPageInstance<SettlementPage>() != null, 3f));
+                Assert.Equal(0f, Game.totalCash);
+                Assert.Equal(level + 1, G.userMissionLevelMax);
+            }
+
+            // The Bonus ride cannot be lost: a crash costs time only, and overtakes pay cash.
+            Ride("CAREER", 4);
+            Run("press ingame_oil_panel on");
+            Assert.True(WaitFor(() => Monitor.overtakeNum == 1, 30f));
+            Assert.Contains("Tips/bubble/icon <Bonus>", Run("screen"));
+            Assert.Equal(1f, Game.bonusCash);
+            Assert.True(WaitFor(() => Game.gameState == GameState.Runing && Bike.GetSpeed() > 85, 10f));
+            Object.FindObjectsOfType<Car>().First().transform.position = Bike.transform.position + new Vector3(0f, 0f, 10f);
+            Assert.True(WaitFor(() => Bike.isCrash, 1f));
+            Run("wait 3");
+            Assert.Equal(GameState.Runing, Game.gameState);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void RunningOutOfTimeOffersTwoContinuesForCoinsThenSettles()
+        {
+            Boot();
+            Ride("CAREER", 1);
+            Run("press ingame_oil_panel on\nwait 1");
+            RunOutOfTime();
+            string screen = Run("screen");
+            Assert.Contains("[continuepanel]", screen);
+            Assert.Contains("continue_icon_txt \"1\"", screen);
+            Assert.Contains("continue_coin_number \"+15s\"", screen);
+            Assert.Equal(GameState.Pause, Game.gameState);
+
+            Run("tap continue_yes\nwait 0.5");
+            Assert.Equal(9, G.userCoin);
+            Assert.Equal(1, Game.relifeCount);
+            Assert.Equal(GameState.Runing, Game.gameState);
+            Assert.InRange(TimeLeft, 14f, 15f);
+            Assert.DoesNotContain("[continuepanel]", Run("screen"));
+
+            RunOutOfTime();
+            Assert.Contains("continue_icon_txt \"3\"", Run("screen"));
+            Run("tap continue_yes\nwait 0.5");
+            Assert.Equal(6, G.userCoin);
+            Assert.Equal(2, Game.relifeCount);
+
+            // After two continues the next time out settles at once.
+            RunOutOfTime();
+            Assert.True(WaitFor(() => TTUIPage.GetPageInstance<SettlementPage>() != null, 2f));
+            Assert.False(TTUIPage.GetPageInstance<ContinuePage>().isActive());
+            Assert.Contains("jiesuan_failed \"FAILED\"", Run("wait 1\nscreen"));
+            Assert.Equal(0, G.userMissionLevelMax);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void PauseStopsTheRideSetsTheControlsAndContinuesAfterACountdownRestartsOrGoesHome()
+        {
+            Boot();
+            Ride("CAREER", 0);
+            TUSingleton<MissionInfoManager>.Singleton.transform.Find("Cars").gameObject.SetActive(false);
+            Run("press ingame_oil_panel on\nwait 1\ntap ingame_pause\nwait 0.5");
+            string screen = Run("screen");
+            Assert.Contains("[pausepanel]", screen);
+            Assert.Contains("modename_txt \"PAUSE\"", screen);
+            Assert.Contains("pause_steering/pause_choose_bg/pause_choose_button1 <yellow> [button off]", screen);
+            Assert.Equal(0f, Time.timeScale);
+            float z = Bike.transform.position.z, left = TimeLeft;
+            Run("wait 1");
+            Assert.Equal(z, Bike.transform.position.z);
+            Assert.Equal(left, TimeLeft);
+
+            Run("tap pause_steering/pause_choose_bg/pause_choose_button2\ntap pause_throttle/pause_choose_bg/pause_choose_button1\ntap pause_music/pause_choose_bg/pause_choose_button2");
+            Assert.Equal("Button", G.steeringType);
+            Assert.Equal("Auto", G.throttleType);
+            Assert.False(G.isAudioOn);
+
+            // Back closes the pause page; the ride goes on after a countdown, with the new controls.
+            screen = Run("key Escape\nwait 0.5\nscreen");
+            Assert.DoesNotContain("[pausepanel]", screen);
+            Assert.Contains("[countdownpanel]", screen);
+            Assert.Equal(GameState.Pause, Game.gameState);
+            screen = Run("wait 3\nscreen");
+            Assert.Equal(GameState.Runing, Game.gameState);
+            Assert.Contains("ingame_left_pic <left>", screen);
+            Assert.DoesNotContain("ingame_oil_panel", screen);
+            Assert.True(Bike.isGasPress);
+            Run("press ingame_left_pic on\nwait 0.5\npress ingame_left_pic off");
+            Assert.True(Bike.transform.position.x < -0.5f);
+
+            Run("tap ingame_pause\nwait 0.5\ntap pause_restart_button\nwait 8");
+            Assert.Equal(GameState.Runing, Game.gameState);
+            Assert.Equal(0f, Bike.transform.position.x);
+            Run("tap ingame_pause\nwait 0.5\ntap pause_home_button\nwait 6");
+            Assert.Equal("Main", Application.loadedLevelName);
+            Assert.NotNull(TTUIPage.GetPageInstance<MainPage>());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AWonMissionIsSettledWithScoreStarsCashLevelUpAndRateAndOpensTheNextLevel()
+        {
+            Boot();
+            Ride("CAREER", 0);
+            Run("press ingame_oil_panel on\nwait 2");
+            Bike.mileage = 1995f;
+            Assert.True(WaitFor(() => TTUIPage.GetPageInstance<SettlementPage>() != null, 3f));
+            string screen = Run("wait 8\nscreen");
+            int cash = Mathf.CeilToInt(Game.totalCash);
+            Assert.Equal(Game.timeLeftScore + Game.highSpeedScore + Game.overtakeScore, Game.totalScore);
+            Assert.Contains("jiesuan_score/jiesuan_score_num \"" + Game.totalScore + "\"", screen);
+            Assert.Contains("jiesuan_time/jiesuan_score_txt \"LEFT TIME: ", screen);
+            Assert.Contains("jiesuan_stars/star3 <icon_starb2>", screen);
+            Assert.Contains("jiesuan_newrecord <newrecord>", screen);
+            Assert.Contains("jiesuan_cash_num \"" + cash + "\"", screen);
+            Assert.Contains("jiesuan_next_button [button]", screen);
+            Assert.Equal(1000 + cash, G.userCash);
+            Assert.Equal(1, G.userMissionLevelMax);
+
+            // The level-up dialog pays its bonus, then shows what the new level unlocks; the rate page follows.
+            Assert.Contains("tipTitle_txt \"YOU HAVE REACHED LEVEL 2!\"", screen);
+            Assert.Contains("shengji/gold_txt \"1\"", screen);
+            int bonus = TUSingleton<UserInfoParse>.Singleton.BonusCash;
+            Assert.Contains("shengji/cash_txt \"" + bonus + "\"", screen);
+            screen = Run("tap tanchuang_ok\nscreen");
+            Assert.Equal(1000 + cash + bonus, G.userCash);
+            Assert.Equal(11, G.userCoin);
+            Assert.Contains("tanchuang/mode/icon <police1.jpg>", screen);
+            screen = Run("tap tanchuang_ok\nscreen");
+            Assert.DoesNotContain("[tanchuang]", screen);
+            Assert.Contains("rate/rate_button [button]", screen);
+            Assert.DoesNotContain("[ratepanel]", Run("tap rate_top/back\nscreen"));
+
+            // Five coins double the cash.
+            Assert.Contains("jiesuan_cash_num \"" + 2 * cash + "\"", Run("tap jiesuan_double\nwait 1\nscreen"));
+            Assert.Equal(6, G.userCoin);
+            Assert.Equal(1000 + 2 * cash + bonus, G.userCash);
+
+            // Next goes back to the career page, where level 2 is open now; it all stays saved.
+            screen = Run("tap jiesuan_next_button\nwait 6\ntap tongyong_top/back\nwait 1\nscreen");
+            Assert.Contains("[careerpanel]", screen);
+            Assert.Contains("career_1/career_bg <careerspecial>", screen);
+            Assert.Empty(Engine.Exceptions);
+            Restart();
+            Assert.Equal(1000 + 2 * cash + bonus, G.userCash);
+            Assert.Equal(1, G.userMissionLevelMax);
+            Assert.True(TUSingleton<MissionParse>.Singleton.GetMissionBestScore(0) > 0);
+        }
     }
 }
