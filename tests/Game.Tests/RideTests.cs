@@ -405,5 +405,41 @@ namespace Game.Tests
             Assert.Equal(1, G.userMissionLevelMax);
             Assert.True(TUSingleton<MissionParse>.Singleton.GetMissionBestScore(0) > 0);
         }
+
+        [Fact]
+        public void ATargetCarAndLevelFourTeachTheirTutorialsOnceAndACaughtTargetPays()
+        {
+            Boot();
+            // Level 2's second section holds a target car: 12 s to catch it once within 120 m.
+            Ride("CAREER", 1);
+            G.tutorialOvertakeTask = false;
+            foreach (Car other in Object.FindObjectsOfType<Car>().Where(c => !c.isTargetCar))
+                ObjectPoolProvider.Instance.DestroyEx(other.gameObject);
+            TutorialPage tutorial = TTUIPage.GetPageInstance<TutorialPage>();
+            Run("press ingame_oil_panel on");
+            Assert.True(WaitFor(() => tutorial.overtaketaskActive, 20f));
+            string screen = Run("wait 0.5\nscreen");
+            Assert.Contains("OvertakeTask/bg [button]", screen);
+            Assert.Contains("ingame_mission/ingame_surpass_it \"OVERTAKE IT !\"", screen);
+            Assert.Contains("ingame_mission/ingame_mission_car <car_sedan>", screen);
+            Assert.Equal(0f, Time.timeScale);
+            Run("tap OvertakeTask/bg");
+            Assert.True(G.tutorialOvertakeTask);
+            Assert.True(WaitFor(() => Game.catchCarCash == 100f, 12f));
+            screen = Run("screen");
+            Assert.Contains("ingame_mission/ingame_surpass_it \"SUCCESS !\"", screen);
+            Assert.Contains("Tips/bubble/text \"+100\"", screen);
+
+            Ride("CAREER", 3);
+            G.tutorialOvertakeAgain = false;
+            tutorial = TTUIPage.GetPageInstance<TutorialPage>();
+            Run("press ingame_oil_panel on");
+            Assert.True(WaitFor(() => tutorial.overtakeAgainActive, 12f));
+            Assert.Equal(GameState.Pause, Game.gameState);
+            Run("tap OvertakeAgain/bg\nwait 0.5");
+            Assert.Equal(GameState.Runing, Game.gameState);
+            Assert.True(G.tutorialOvertakeAgain);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
