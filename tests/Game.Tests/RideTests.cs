@@ -309,6 +309,9 @@ namespace Game.Tests
             Assert.False(TTUIPage.GetPageInstance<ContinuePage>().isActive());
             Assert.Contains("jiesuan_failed \"FAILED\"", Run("wait 1\nscreen"));
             Assert.Equal(0, G.userMissionLevelMax);
+            Assert.Contains("jiesuan_upgrade_button [button]", Run("wait 3\nscreen"));
+            Run("tap jiesuan_upgrade_button\nwait 6");
+            Assert.NotNull(TTUIPage.GetPageInstance<UpgradePage>());
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -395,13 +398,24 @@ namespace Game.Tests
             Assert.Equal(6, G.userCoin);
             Assert.Equal(1000 + 2 * cash + bonus, G.userCash);
 
+            // Replay rides the same level again; a level already won pays a tenth.
+            Run("tap jiesuan_replay_button\nwait 7.5");
+            Assert.Equal(0, G.userMissionLevel);
+            Assert.Equal(GameState.Runing, Game.gameState);
+            Bike.mileage = 1995f;
+            Assert.True(WaitFor(() => Game.gameState == GameState.Stop, 3f));
+            Assert.Equal((Game.tatolDisCash + Game.highSpeedCash + Game.overtakeCash + Game.oppositeDirectionCash + Game.missionCash) * 0.1f, Game.totalCash, 3);
+            Assert.Equal(1, G.userMissionLevelMax);
+            int replayCash = Mathf.CeilToInt(Game.totalCash);
+            Run("wait 7");
+
             // Next goes back to the career page, where level 2 is open now; it all stays saved.
             screen = Run("tap jiesuan_next_button\nwait 6\ntap tongyong_top/back\nwait 1\nscreen");
             Assert.Contains("[careerpanel]", screen);
             Assert.Contains("career_1/career_bg <careerspecial>", screen);
             Assert.Empty(Engine.Exceptions);
             Restart();
-            Assert.Equal(1000 + 2 * cash + bonus, G.userCash);
+            Assert.Equal(1000 + 2 * cash + bonus + replayCash, G.userCash);
             Assert.Equal(1, G.userMissionLevelMax);
             Assert.True(TUSingleton<MissionParse>.Singleton.GetMissionBestScore(0) > 0);
         }
