@@ -285,7 +285,7 @@ public class SettlementPage : TTUIPage
                 // Set so RatePage shows only once. ShowAds does nothing until this flag is true.
                 Singleton<GameContext>.Instance.rate = true;
             }
-            else if (TUSingleton<GameControllor>.Singleton.gameResultState == GameResultState.Failed && !TUGlobalSingleton<GameGlobalData>.Singleton.tutorialFailed)
+            else if (TUSingleton<GameControllor>.Singleton.gameResultState != GameResultState.Successful && !TUGlobalSingleton<GameGlobalData>.Singleton.tutorialFailed)
             {
                 ShowPage<TutorialPage>();
                 page.failedUpgradeActive = true;

@@ -310,8 +310,10 @@ namespace Game.Tests
             Assert.Contains("jiesuan_failed \"FAILED\"", Run("wait 1\nscreen"));
             Assert.Equal(0, G.userMissionLevelMax);
             Assert.Contains("jiesuan_upgrade_button [button]", Run("wait 3\nscreen"));
+            Assert.True(TTUIPage.GetPageInstance<TutorialPage>().failedUpgradeActive);
             Run("tap jiesuan_upgrade_button\nwait 6");
             Assert.NotNull(TTUIPage.GetPageInstance<UpgradePage>());
+            Assert.True(G.tutorialFailed);
             Assert.Empty(Engine.Exceptions);
         }
 
