@@ -12,7 +12,8 @@ public enum UILayer { LAYER0, LAYER1, LAYER2, LAYER3, LAYER9 = 9 }
 /// A UI page: a plain object over a view prefab loaded through delegateSyncLoadUI and kept under
 /// TTUIRoot. One instance per page type, reused between showings. Normal and PopUp pages that
 /// need back are kept in CurrentPageNodes; a HideOther page hides those under it until it
-/// closes (a NoNeedBack page, such as a transfer mask or a countdown, plays on); Fixed and None pages overlay the others. UnGlobal pages go with the scene.
+/// closes (a NoNeedBack page, such as a transfer mask or a countdown, plays on); Fixed and None
+/// pages overlay the others. UnGlobal pages go with the scene.
 /// </summary>
 public class TTUIPage
 {
