@@ -114,7 +114,7 @@ namespace Player
                 foreach (Transform page in root)
                 {
                     if (!page.gameObject.activeInHierarchy || page.GetComponent<Camera>() != null) continue;
-                    var lines = new StringBuilder();
+                    sb.AppendLine("[" + page.name.Replace("(Clone)", "") + "]");
                     foreach (Transform t in page.GetComponentsInChildren<Transform>())
                     {
                         if (t == page || !Visible(t)) continue;
@@ -125,9 +125,8 @@ namespace Player
                         if (label != null && label.enabled && label.text != "") parts.Add("\"" + label.text + "\"");
                         if (sprite != null && sprite.enabled) parts.Add("<" + sprite.spriteName + (sprite.fillAmount < 1f ? " " + Mathf.RoundToInt(sprite.fillAmount * 100f) + "%" : "") + ">");
                         if (button != null) parts.Add(button.isEnabled ? "[button]" : "[button off]");
-                        if (parts.Count > 0) lines.AppendLine("  " + PathOf(t).Substring(PathOf(page).Length + 1) + " " + string.Join(" ", parts));
+                        if (parts.Count > 0) sb.AppendLine("  " + PathOf(t).Substring(PathOf(page).Length + 1) + " " + string.Join(" ", parts));
                     }
-                    if (lines.Length > 0) sb.Append("[" + page.name.Replace("(Clone)", "") + "]\n").Append(lines);
                 }
             foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
                 sb.AppendLine("[3D] " + PathOf(text.transform) + " \"" + text.text + "\"");
