@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using jalriNor.Excel;
 using jalriNor.Legion.Routers;
 using jalriNor.Legion.Routers.Common;
@@ -13,33 +11,8 @@ namespace Game.Tests
     /// <summary>
     /// The data layer on a fresh database in a temporary persistentDataPath.
     /// </summary>
-    public class DataTests : IDisposable
+    public class DataTests : GameTest
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "data-tests-" + Guid.NewGuid().ToString("N"));
-
-        public DataTests()
-        {
-            Directory.CreateDirectory(folder);
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-            Restart();
-        }
-
-        public void Dispose()
-        {
-            RouterDefault.ModelIns = null;
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-            Directory.Delete(folder, true);
-        }
-
-        /// <summary>
-        /// A new start of the game: a fresh world and the database opened again.
-        /// </summary>
-        private static void Restart()
-        {
-            Engine.Reset();
-            RouterDefault.ModelIns = null;
-        }
-
         [Fact]
         public void GameContextValuesSurviveARestartAndStartAtTheShippedDefaults()
         {

@@ -42,6 +42,13 @@ namespace Game.Tests
             Engine.Step(6f);
         }
 
+        /// <summary>A later start: the daily reward pops up, and on closing it the flash sale; both are closed with back.</summary>
+        protected static void Reboot()
+        {
+            Boot();
+            Run("key Escape\nwait 1\nkey Escape\nwait 1");
+        }
+
         /// <summary>Runs Player commands (one a line); returns what they print.</summary>
         protected static string Run(string commands)
         {

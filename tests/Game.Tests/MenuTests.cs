@@ -21,13 +21,6 @@ namespace Game.Tests
             Boot();
         }
 
-        /// <summary>A later start: the daily reward pops up, and on closing it the flash sale; both are closed with back.</summary>
-        private static void Reboot()
-        {
-            Boot();
-            Run("key Escape\nwait 1\nkey Escape\nwait 1");
-        }
-
         private static Color PaintOfShownBike()
         {
             return TUSingleton<GarageControllor>.Singleton.curMotor.transform.FindChild("body_paint").GetComponent<Renderer>().sharedMaterial.GetColor("_MainTint");

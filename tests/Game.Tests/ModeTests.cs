@@ -13,9 +13,6 @@ namespace Game.Tests
     /// </summary>
     public class ModeTests : GameTest
     {
-        /// <summary>Closes what a later start pops up over the main menu: the daily reward, then the flash sale.</summary>
-        private const string Menu = "tap tongyong_top/back\nwait 1\ntap xianshitegou_lto_off\nwait 1\n";
-
         private static string Seconds(DateTime at)
         {
             return wh.Utility.TimeUtility.DateTimeToSeconds(at).ToString();
@@ -67,8 +64,8 @@ namespace Game.Tests
             Run("tap setting_steering/setting_choose_bg/setting_choose_button2\ntap setting_throttle/setting_choose_bg/setting_choose_button1\n" +
                 "tap setting_music/setting_choose_bg/setting_choose_button2\ntap setting_notify/setting_choose_bg/setting_choose_button2");
 
-            Boot();
-            screen = Run(Menu + "tap tongyong_top/set\nwait 1\nscreen");
+            Reboot();
+            screen = Run("tap tongyong_top/set\nwait 1\nscreen");
             Assert.Contains("modename_txt \"SETTING\"", screen);
             Assert.True(TTUIRoot.Instance.audio.mute);
             Assert.Contains("setting_steering/setting_choose_bg/setting_choose_button2 <yellow> [button off]", screen);
@@ -105,8 +102,8 @@ namespace Game.Tests
 
             GameContext.Instance.userexp = 1500;
             GameContext.Instance.modeindex = 1;
-            Boot();
-            screen = Run(Menu + "tap main_play_button\nwait 1\nscreen");
+            Reboot();
+            screen = Run("tap main_play_button\nwait 1\nscreen");
             Assert.Contains("mode_police/mode_police_new <free>", screen);
             Assert.Contains("mode_mode/mode_time [button]", screen);
             Assert.Contains("mode_time/mode_time_new <iconnew>", screen);
@@ -134,8 +131,8 @@ namespace Game.Tests
             Run("tap quest0/quest_get_button\nwait 1\ntap quest0/quest_get_button\nwait 1");
             Assert.Equal(1000 - 300 + 400, GameContext.Instance.cash);
 
-            Boot();
-            screen = Run(Menu + "tap main_play_button\nwait 1\ntap mode_quest\nwait 1\nscreen");
+            Reboot();
+            screen = Run("tap main_play_button\nwait 1\ntap mode_quest\nwait 1\nscreen");
             Assert.DoesNotContain("quest0/quest_get_button", screen);
             Assert.Equal("nothing to tap at quest0/quest_get_button\n", Run("tap quest0/quest_get_button"));
             Assert.Equal(1100, GameContext.Instance.cash);
@@ -199,8 +196,8 @@ namespace Game.Tests
             MissionInfo first = RouterDefault.ModelIns.SelectAll<MissionInfo>()[0];
             first.HighScore = 2500;
             RouterDefault.ModelIns.Update<MissionInfo>(first);
-            Boot();
-            screen = Run(Menu + "tap main_play_button\nwait 1\ntap mode_career\nwait 1\nscreen");
+            Reboot();
+            screen = Run("tap main_play_button\nwait 1\ntap mode_career\nwait 1\nscreen");
             Assert.Contains("career0/career_0/career_bg <career>", screen);
             Assert.Contains("career0/career_0/career_star_bg2 <icon_starb2>", screen);
             Assert.Contains("career0/career_0/career_star_bg3 <icon_stargrey>", screen);
@@ -234,8 +231,8 @@ namespace Game.Tests
             Assert.Equal("POLICE CHASE", GameGlobalData.Singleton.gameMode);
             Assert.Equal(10, GameContext.Instance.coin);
 
-            Boot();
-            screen = Run(Menu + "tap main_play_button\nwait 1\ntap mode_police\nwait 1\nscreen");
+            Reboot();
+            screen = Run("tap main_play_button\nwait 1\ntap mode_police\nwait 1\nscreen");
             Assert.Contains("start1/cash_txt \"2\"", screen);
             Assert.Contains("start1/cash_icon <icon_gold>", screen);
             Assert.Contains("freetime_txt \"NEXT FREE IN: 01:59:", screen);
@@ -244,8 +241,8 @@ namespace Game.Tests
             Assert.Equal(8, GameContext.Instance.coin);
             Assert.Equal(1, GameContext.Instance.police_chase_playtimes);
 
-            Boot();
-            screen = Run(Menu + "tap main_play_button\nwait 1\ntap mode_endless\nwait 1\nscreen");
+            Reboot();
+            screen = Run("tap main_play_button\nwait 1\ntap mode_endless\nwait 1\nscreen");
             Assert.Contains("mode_txt \"ENDLESS:\"", screen);
             Assert.Contains("start1/cash_txt \"300\"", screen);
             Assert.Contains("start1/cash_icon <icon_cash>", screen);
