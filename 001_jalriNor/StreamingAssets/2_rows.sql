@@ -114,7 +114,7 @@ INSERT INTO LevelUpInfo VALUES
 INSERT INTO QuestInfo VALUES
 (1, 'OVERTAKER', 'OVERTAKE 30 CARS', 'quest_overtake', 'overtake_car >= 30', 500, 0),
 (2, 'IN A ROW', 'OVERTAKE 5 CARS IN A ROW', 'quest_combo', 'row_overtake_car >= 5', 0, 2),
-(3, 'RIDER', 'PLAY 3 RIDES', 'quest_play', 'play_time >= 3', 300, 0),
+(3, 'RIDER', 'RIDE FOR 3 MINUTES', 'quest_play', 'play_time >= 180', 300, 0),
 (4, 'MECHANIC', 'UPGRADE A BIKE', 'quest_upgrade', 'upgrade_times >= 1', 400, 0),
 (5, 'SPENDER', 'SPEND 1000 CASH', 'quest_cash', 'consume_cash >= 1000', 0, 3),
 (6, 'CHASER', 'PLAY POLICE CHASE OR ENDLESS', 'quest_police', 'police_chase_times >= 1 || endless_times >= 1', 600, 0),
@@ -124,7 +124,7 @@ INSERT INTO QuestInfo VALUES
 INSERT INTO AchievementInfo VALUES
 (1, '0', 'FIRST 100 OVERTAKES', 'overtake_car >= 100', 0),
 (2, '0', 'STREAK OF 10', 'row_overtake_car >= 10', 0),
-(3, '1', '10 RIDES', 'play_time >= 10', 0),
+(3, '1', 'RIDE FOR 10 MINUTES', 'play_time >= 600', 0),
 (4, '1', 'ALL QUESTS OF A DAY', 'quest_complete >= 4', 0);
 
 INSERT INTO CashShop VALUES

@@ -19,5 +19,16 @@ public class NGUIFps : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
+        timeleft -= Time.deltaTime;
+        accum += Time.deltaTime;
+        ++frames;
+        // Each interval shows the frames it counted over the time they took.
+        if (timeleft <= 0)
+        {
+            uiLabel.text = "FPS " + (frames / accum).ToString("f2");
+            timeleft = updateInterval;
+            accum = 0;
+            frames = 0;
+        }
 	}
 }

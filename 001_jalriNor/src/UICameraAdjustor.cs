@@ -13,6 +13,7 @@ public class UICameraAdjustor : MonoBehaviour
         // Screen size is read once, so later resolution or orientation changes are not seen.
         device_width = Screen.width;
         device_height = Screen.height;
+        SetCameraSize();
     }
 
     private void SetCameraSize()

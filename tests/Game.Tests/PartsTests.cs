@@ -260,7 +260,7 @@ namespace Game.Tests
         {
             AchivementProvider achievements = new AchivementProvider(RouterDefault.ModelIns);
             ((IAction_Void_0)achievements.GetAction(AchivementProvider.ACTION_START_MONITOR_ACHIEVEMENT)).Act("1");
-            GameContext.Instance.play_time = 10;
+            GameContext.Instance.play_time = 600;
             ((IAction_Void_0)achievements.GetAction(AchivementProvider.ACTION_STOP_MONITOR_ACHIEVEMENT)).Act("1");
             GameContext.Instance.quest_complete = 4;
 
@@ -272,6 +272,15 @@ namespace Game.Tests
             List<AchievementInfo> saved = RouterDefault.ModelIns.SelectAll<AchievementInfo>();
             Assert.True(saved[2].isComplete);
             Assert.False(saved[3].isComplete);
+        }
+
+        [Fact]
+        public void AClearNightMissionGetsTheNightLight()
+        {
+            // Career level 3 of the shipped data is "Sun_0" at night.
+            GameGlobalData.Singleton.gameMode = "CAREER";
+            GameGlobalData.Singleton.userMissionLevel = 2;
+            Assert.Equal(Color.white * 0.35f, TimeOfDayControllor.Singleton.GetLightColor());
         }
 
         [Fact]

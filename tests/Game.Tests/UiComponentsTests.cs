@@ -191,6 +191,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UICameraAdjustorWidensTheCameraOnScreensNarrowerThan480By800()
+        {
+            int w = Screen.width, h = Screen.height;
+            Screen.width = 720; Screen.height = 1600;
+            try
+            {
+                var go = new GameObject("camera");
+                go.AddComponent<UICameraAdjustor>();
+                Assert.Equal(1.333f, go.camera.orthographicSize, 3);
+            }
+            finally { Screen.width = w; Screen.height = h; }
+        }
+
+        [Fact]
+        public void NGUIFpsWritesTheFramesPerSecondOfEachInterval()
+        {
+            var go = new GameObject("fps");
+            go.AddComponent<UILabel>();
+            go.AddComponent<NGUIFps>();
+            Engine.Step(1f);
+            Assert.Equal("FPS 30.00", go.GetComponent<UILabel>().text);
+        }
+
+        [Fact]
         public void ToggleGroupKeepsOneChoice()
         {
             var root = new GameObject("group");

@@ -23,12 +23,12 @@ public enum GameResultState
 }
 
 /// <summary>
-/// A mission's weather; Null (the default) for none.
+/// A mission's weather; a clear sky is Null (the default) or Sun, one value under two names.
 /// </summary>
 public enum Weather
 {
     Null,
-    Sun,
+    Sun = Null,
     Rain
 }
 
