@@ -119,7 +119,7 @@ INSERT INTO QuestInfo VALUES
 (5, 'SPENDER', 'SPEND 1000 CASH', 'quest_cash', 'consume_cash >= 1000', 0, 3),
 (6, 'CHASER', 'PLAY POLICE CHASE OR ENDLESS', 'quest_police', 'police_chase_times >= 1 || endless_times >= 1', 600, 0),
 (7, 'PAINTER', 'PAINT A BIKE', 'quest_color', 'color_times >= 1', 300, 0),
-(8, 'NIGHT RIDER', 'RIDE AFTER 20:00', 'quest_night', 'login_time > 20 && play_time >= 1', 0, 2);
+(8, 'REGULAR', 'STAY IN THE GAME FOR 10 MINUTES', 'quest_login', 'login_time >= 600', 0, 2);
 
 INSERT INTO AchievementInfo VALUES
 (1, '0', 'FIRST 100 OVERTAKES', 'overtake_car >= 100', 0),

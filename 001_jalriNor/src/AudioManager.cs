@@ -217,7 +217,7 @@ public class AudioManager : TUSingleton<AudioManager> {
 		{
 			for(int i =0;i<sounds.Count;i++)
 			{
-				if(sounds[audioName].clipPath == audioName)
+				if(sounds.ContainsKey(audioName))
 				{
 					sounds[audioName].StopAudio();
 				}
@@ -248,10 +248,9 @@ public class AudioManager : TUSingleton<AudioManager> {
 	{
 		if(AndroidManager.Instance.IsLowPhone() == false)
 		{
-			pauses.Clear();
 			for(int i =0;i<sounds.Count;i++)
 			{
-				if(sounds[audioName].clipPath == audioName)
+				if(sounds.ContainsKey(audioName))
 				{
 					sounds[audioName].PauseAudio(state);
 				}

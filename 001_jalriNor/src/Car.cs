@@ -92,7 +92,6 @@ public class Car : Vehicle
         }
         if(!AndroidManager.Instance.IsLowPhone())
         {
-            FreshMaterials();
 			Renderer[] rds=carBodyTsf.GetComponentsInChildren<Renderer>();
 			for(int i=0;i<rds.Length;i++)
 			{
@@ -100,6 +99,7 @@ public class Car : Vehicle
 				if(!mats.Contains(m))
 					mats.Add(m);
 			}
+            FreshMaterials();
         }
     }
 
@@ -268,12 +268,12 @@ public class Car : Vehicle
                 // space is the bumper gap minus SAFE_LENGHT. Example: centres 20 apart, lengths 4
                 // and 6, gives 20 - 5 - 5 = 10.
                 float space=dist- (length + vh.length) *0.5f -SAFE_LENGHT;
-                // For 0 < space < 10 the car blends toward the leader's velocity, half way at
-                // space 5. At 10 or more it gains a little speed, and at 0 or less it copies the
-                // leader.
+                // For 0 < space < 10 the car blends toward the leader's velocity, the more the
+                // nearer, half way at space 5. At 10 or more it gains a little speed, and at 0 or
+                // less it copies the leader.
                 if(space>0 && space< SLOW_LENGHT)
                 {
-                    speed += (space/ SAFE_LENGHT)*0.5f*(vh.speed-speed);
+                    speed += (1-space/ SLOW_LENGHT)*(vh.speed-speed);
                 }else if(space>= SAFE_LENGHT)
                 {
                     speed += Time.fixedDeltaTime*transformCached.forward;
@@ -407,7 +407,7 @@ public class Car : Vehicle
         RaycastHit hitR, hitL;
         int mask=7680;
         // A hit within 3.38 on a side blocks it. If exactly one side is free, the car goes there;
-        // 1 is right, -1 is left.
+        // 1 is right, -1 is left, and with both sides blocked it stays in its lane (0).
         bool existR=MonoUtility.BoxCast(raypos,transformCached.forward,length,transformCached.right,3.38f,out hit,mask);
         bool existL=MonoUtility.BoxCast(raypos,transformCached.forward,length,-transformCached.right,3.38f,out hit,mask);
         if (!existR && existL)
@@ -447,6 +447,8 @@ public class Car : Vehicle
 			{
 				landChangeDir=0;
 			}
+		}else{
+			landChangeDir=0;
 		}
        if(landChangeDir!=0)
         {

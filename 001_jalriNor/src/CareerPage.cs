@@ -97,7 +97,7 @@ public class CareerPage : TTUIPage
         commonTopPage.FreshPageName("CAREER");
         commonTopPage.FreshMoney();
         // Each page holds 9 stages, so mission 20 opens on page 2 (20 / 9).
-        curPageIndex = TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevel / 9;
+        prePageIndex = curPageIndex = TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevel / 9;
         PageTween();
         Check();
     }

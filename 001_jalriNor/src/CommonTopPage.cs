@@ -193,7 +193,7 @@ public class CommonTopPage : TTUIPage
     private void InitMoreGame()
     {
         moreGameBtn = transformCached.FindChild("tongyong_top/moregame/moregame_btn").gameObject.AddButton();
-        mgPoint = moreGameBtn.transform.FindChild("point_­icon").gameObject;
+        mgPoint = moreGameBtn.transform.FindChild("point_icon").gameObject;
 
         EventDelegate.Set(moreGameBtn.onClick, () =>
         {

@@ -161,12 +161,14 @@ public class DailyRewardPage : TTUIPage
             dayIndex = -1;
             for (int i = 0; i < rewardInfos.Length; i++)
             {
-                if (info.slist[i] == DailyBonusProvider.DailyBonusStatus.RECEIVED)
+                // With no status (the claim date is unreadable or after now) no day is claimable.
+                var status = info != null ? info.slist[i] : DailyBonusProvider.DailyBonusStatus.RECEIVE_DISABEL;
+                if (status == DailyBonusProvider.DailyBonusStatus.RECEIVED)
                 {
                     rewardInfos[i].stateBg.spriteName = "btn7";
                     rewardInfos[i].stateOk.SetActiveRecursively(true);
                 }
-                else if (info.slist[i] == DailyBonusProvider.DailyBonusStatus.RECEIVE_ENABEL)
+                else if (status == DailyBonusProvider.DailyBonusStatus.RECEIVE_ENABEL)
                 {
                     rewardInfos[i].stateBg.spriteName = "btn7today";
                     rewardInfos[i].stateOk.SetActiveRecursively(false);
@@ -177,7 +179,7 @@ public class DailyRewardPage : TTUIPage
                     rewardInfos[i].stateBg.spriteName = "btn7";
                     rewardInfos[i].stateOk.SetActiveRecursively(false);
                 }
-                if (info.slist[i] == DailyBonusProvider.DailyBonusStatus.RECEIVE_ENABEL)
+                if (status == DailyBonusProvider.DailyBonusStatus.RECEIVE_ENABEL)
                 {
                     effectItem.Play(i + 1);
                 }
@@ -185,7 +187,7 @@ public class DailyRewardPage : TTUIPage
                 {
                     effectItem.Stop(i + 1);
                 }
-                if (info.slist[i] == DailyBonusProvider.DailyBonusStatus.RECEIVE_ENABEL)
+                if (status == DailyBonusProvider.DailyBonusStatus.RECEIVE_ENABEL)
                 {
                     rewardInfos[i].day.text = string.Format("TODAY");
                 }

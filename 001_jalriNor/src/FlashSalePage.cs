@@ -230,9 +230,8 @@ public class FlashSalePage : TTUIPage
 
         loopFlashSaleInfo.Clear();
         unLoopFlashSaleInfo.Clear();
-        // The combined order of one-shot offers first, then looping offers, is the index used by
-        // curFlashSaleIndex. It only lines up with the table order when the one-shot rows come
-        // first.
+        // One-shot offers run first, then looping offers; curFlashSaleIndex is the offer's row in
+        // the table.
         for (int i = 0; i < flashSaleInfo.Count; i++)
         {
             if (flashSaleInfo[i].loop)
@@ -253,7 +252,7 @@ public class FlashSalePage : TTUIPage
             delayTime += (unLoopFlashSaleInfo[i].time * 60 * 60 * 1000);
             if (FreshCountDown(delayTime, TUGlobalSingleton<GameGlobalData>.Singleton.nowMS))
             {
-                curFlashSaleIndex = i;
+                curFlashSaleIndex = flashSaleInfo.IndexOf(unLoopFlashSaleInfo[i]);
 
                 if (!unLoopFlashSaleInfo[i].finish)
                 {
@@ -296,7 +295,7 @@ public class FlashSalePage : TTUIPage
             delayTime += (loopFlashSaleInfo[i].time * 60 * 60 * 1000);
             if (FreshCountDown(delayTime, TUGlobalSingleton<GameGlobalData>.Singleton.nowMS))
             {
-                curFlashSaleIndex = i + unLoopFlashSaleInfo.Count;
+                curFlashSaleIndex = flashSaleInfo.IndexOf(loopFlashSaleInfo[i]);
 
                 if (!loopFlashSaleInfo[i].finish)
                 {

@@ -10,11 +10,11 @@ public class FollowCollider : BaseBehaviour
     RaycastHit hit;
     void Update()
     {
-        // The ray reaches radius plus suspension travel, so hits beyond full extension count as
-        // airborne.
-        if (Physics.Raycast(collider.transform.position, Vector3.down, out hit, collider.radius + collider.suspensionDistance))
+        // The ray runs down the collider's own axis and reaches radius plus suspension travel, so
+        // hits beyond full extension count as airborne.
+        if (Physics.Raycast(collider.transform.position, -collider.transform.up, out hit, collider.radius + collider.suspensionDistance))
         {
-            transformCached.position = hit.point + Vector3.up * collider.radius;
+            transformCached.position = hit.point + collider.transform.up * collider.radius;
         }
         else
         {

@@ -67,14 +67,10 @@ public class GameControllor : TUSingleton<GameControllor>
 
 	private void EscapeCallback()
 	{
-		// While a ride is running, back only closes a full-screen ad that is showing; it never
-		// pauses the ride.
-		if (gameState == GameState.Runing)
+		// While a ride is running and a full-screen ad is showing, back only closes the ad.
+		if (gameState == GameState.Runing && (TUGlobalSingleton<SDKConnect>.Singleton.IsFullScreenShowing()|| TUGlobalSingleton<SDKConnect>.Singleton.IsFullScreenSmallIsShowing()))
 		{
-			if(TUGlobalSingleton<SDKConnect>.Singleton.IsFullScreenShowing()|| TUGlobalSingleton<SDKConnect>.Singleton.IsFullScreenSmallIsShowing())
-			{
-				TUGlobalSingleton<SDKConnect>.Singleton.HideAds();
-			}
+			TUGlobalSingleton<SDKConnect>.Singleton.HideAds();
 		}
 		else
 		{

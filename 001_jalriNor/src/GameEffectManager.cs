@@ -99,7 +99,8 @@ public class GameEffectManager : TUSingleton<GameEffectManager> {
 	/// </summary>
 	public void DestroyEffect (GameObject go)
 	{
-		StopEffect (go);
+		if (go)
+			StopEffect (go);
 		if (go && go.active)
 			ObjectPoolProvider.Instance.DestroyEx(go);
 	}
@@ -109,7 +110,7 @@ public class GameEffectManager : TUSingleton<GameEffectManager> {
 		ParticleEmitter[] pe = effect.GetComponentsInChildren<ParticleEmitter>();
 		ParticleSystem[] ps = effect.GetComponentsInChildren<ParticleSystem>();
 		// Looping makes legacy emitters emit continuously and sets systems to loop. One-shot fires
-		// a single emitter burst and plays systems with the loop setting they already have.
+		// a single emitter burst and plays systems once.
 		if (isLoop) {
 			for (int i=0; i<pe.Length; i++) {
 				pe [i].emit = true;
@@ -123,6 +124,7 @@ public class GameEffectManager : TUSingleton<GameEffectManager> {
 				pe [i].Emit ();
 			}
 			for (int i=0; i<ps.Length; i++) {
+				ps [i].loop = isLoop;
 				ps [i].Play ();
 			}
 		}

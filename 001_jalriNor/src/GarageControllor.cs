@@ -235,6 +235,8 @@ public class GarageControllor : TUSingleton<GarageControllor>
             curMotor.transform.localPosition = Vector3.zero;
             curMotor.transform.localRotation = Quaternion.identity;
         }
+        if (!curMotor)
+            return;
         // Each flare gets a manager. The rear lamp "chedeng_hou" is inverted, so it lights when
         // the front lamps fade.
         LensFlare[] ls = curMotor.GetComponentsInChildren<LensFlare>();

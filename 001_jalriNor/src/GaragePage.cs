@@ -234,10 +234,8 @@ public class GaragePage : TTUIPage
                             TUSingleton<UICommon>.Singleton.ShowShopPage(true);
                         }
                     }
-                    // This is a separate if, not an else. A bike priced in both currencies could
-                    // be paid for twice, although after a cash purchase got is set but the coin
-                    // branch does not check it.
-                    if (coin > 0)
+                    // Cash takes priority: a bike priced in both currencies is paid for in cash only.
+                    else if (coin > 0)
                     {
                         if (TUGlobalSingleton<GameGlobalData>.Singleton.userCoin >= coin)
                         {
@@ -310,12 +308,12 @@ public class GaragePage : TTUIPage
         if (TUSingleton<MotorParse>.Singleton.curMotor.priceC[0] > 0)
         {
             buyIconSp.spriteName = "icon_cash";
-            buyText.text =TUSingleton<MotorParse>.Singleton.curMotor.priceC[0].ToString();
+            buyText.text =Mathf.CeilToInt(TUSingleton<MotorParse>.Singleton.curMotor.priceC[0]).ToString();
         }
         else if (TUSingleton<MotorParse>.Singleton.curMotor.priceC[1] > 0)
         {
             buyIconSp.spriteName = "icon_gold";
-            buyText.text = TUSingleton<MotorParse>.Singleton.curMotor.priceC[1].ToString();
+            buyText.text = Mathf.CeilToInt(TUSingleton<MotorParse>.Singleton.curMotor.priceC[1]).ToString();
         }
     }
 

@@ -466,7 +466,11 @@ public class MissionInfoManager : TUSingleton<MissionInfoManager>
 			}
 		}
 
-		go.GetComponent<PrefabLightmapData>().Delete();
+		PrefabLightmapData tmpPLD = go.GetComponent<PrefabLightmapData>();
+		if (tmpPLD != null)
+		{
+			tmpPLD.Delete();
+		}
 	}
 
 	//车

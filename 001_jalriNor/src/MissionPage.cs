@@ -123,8 +123,8 @@ public class MissionPage : TTUIPage
     }
     private void FreshPowerNeed()
     {
-        // The power check applies only in CAREER mode. In other modes the start and upgrade
-        // buttons keep their previous state.
+        // The power check applies only in CAREER mode. In other modes start is shown and enabled
+        // and upgrade hidden.
         if (TUGlobalSingleton<GameGlobalData>.Singleton.gameMode.Equals("CAREER"))
         {
             int needPR = TUSingleton<MissionParse>.Singleton.GetCurrentMissionPR();
@@ -153,6 +153,12 @@ public class MissionPage : TTUIPage
                 upgradeBtn.gameObject.SetActiveRecursively(true);
                 powerneedText.text = string.Format("[4A4A4A]RANK NEED:[-][FF0000]{0}[-]/[FFFFFF]{1}[-]", motoPR, needPR);
             }
+        }
+        else
+        {
+            startBtn.enabled = true;
+            startBtn.gameObject.SetActiveRecursively(true);
+            upgradeBtn.gameObject.SetActiveRecursively(false);
         }
     }
 }

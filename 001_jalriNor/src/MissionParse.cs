@@ -593,6 +593,9 @@ public class MissionParse:TUSingleton<MissionParse>
 	
 	public int GetCurrentMissionBestScore()
 	{
+		// Only career missions keep a best score.
+		if(!GameGlobalData.Singleton.gameMode.Equals("CAREER"))
+			return 0;
 		return mMissionParseInfo[missionIndex].bestScore;
 	}
 

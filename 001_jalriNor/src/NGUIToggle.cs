@@ -13,12 +13,12 @@ public class NGUIToggle : MonoBehaviour
 
     void Awake()
     {
-        // Contains is a substring match: "button_off" matches both "on" and "off". With several
-        // matches, the last button found wins.
+        // Contains is a substring match, so a name with "off" (as in "button_off") is never taken
+        // for the on button. With several matches, the last button found wins.
         foreach (UIButton btn in GetComponentsInChildren<UIButton>())
         {
             UIEventListener.Get(btn.gameObject).onClick += this.ButtonClick;
-            if (btn.name.Contains("on"))
+            if (btn.name.Contains("on") && !btn.name.Contains("off"))
             {
                 on = btn.gameObject;
             }
@@ -40,8 +40,7 @@ public class NGUIToggle : MonoBehaviour
     void ButtonClick(GameObject button)
     {
         if (isShow) return;
-        // "on" is tested first, so a name matching both is treated as the on button.
-        if (button.name.Contains("on"))
+        if (button == on)
         {
             // Clicking the visible "on" button deselects, and clicking "off" selects.
             UnChoose();
@@ -50,7 +49,7 @@ public class NGUIToggle : MonoBehaviour
                 group.UnChoose(this);
             }
         }
-        else if (button.name.Contains("off"))
+        else if (button == off)
         {
             Choose();
             if (group != null)

@@ -38,8 +38,8 @@ public class QuestListener : TUGlobalSingleton<QuestListener>
     /// </summary>
     void LoginTimeCount()
     {
-        // Stores the hour of the day rounded up, so 13:20 gives 14 and exactly midnight gives 0.
-        GameContext.Instance.login_time = Mathf.CeilToInt((float)DateTime.Now.TimeOfDay.TotalHours);
+        // Counts the seconds logged in since the last quest draw.
+        GameContext.Instance.login_time++;
     }
 
     /// <summary>

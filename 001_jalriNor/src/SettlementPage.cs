@@ -94,9 +94,12 @@ public class SettlementPage : TTUIPage
             if (TUGlobalSingleton<GameGlobalData>.Singleton.userCoin >= DOUBLE_COIN)
             {
                 TUSingleton<UICommon>.Singleton.SpendCoin("Double Reward", DOUBLE_COIN);
-                // Grants the rounded cash a second time, which doubles the total. For example,
-                // totalCash 120.3 grants 121 here, and the label counts to 242.
-                TUSingleton<UICommon>.Singleton.BuyCash(Mathf.CeilToInt(TUSingleton<GameControllor>.Singleton.totalCash));
+                // Grants the rounded reward a second time in its own currency, which doubles the
+                // total. For example, totalCash 120.3 grants 121 here, and the label counts to 242.
+                if (rewardIconSp.spriteName == "icon_gold")
+                    TUSingleton<UICommon>.Singleton.BuyCoin(Mathf.CeilToInt(TUSingleton<GameControllor>.Singleton.totalCash));
+                else
+                    TUSingleton<UICommon>.Singleton.BuyCash(Mathf.CeilToInt(TUSingleton<GameControllor>.Singleton.totalCash));
                 commonTopPage.FreshMoney();
                 rewardText.to = Mathf.CeilToInt(TUSingleton<GameControllor>.Singleton.totalCash) * 2;
                 rewardText.PlayForward();

@@ -45,9 +45,9 @@ public class TimeOfDayControllor : TUSingleton<TimeOfDayControllor>
         {
             if (camNitrogen && camNitrogenMat)
             {
-                // Speed lines spin at 50 degrees per second times speedScale. The colour is also
-                // scaled by speedScale, so a scale of 0 makes them black.
-                camNitrogen.RotateAround(Vector3.forward, Time.deltaTime * 50 * speedScale);
+                // Speed lines spin at 50 degrees per second times speedScale (this overload takes
+                // radians). The colour is also scaled by speedScale, so a scale of 0 makes them black.
+                camNitrogen.RotateAround(Vector3.forward, Time.deltaTime * 50 * speedScale * Mathf.Deg2Rad);
                 if (isNitrogen)
                 {
                     camNitrogenMat.SetTexture("_MainTex", camNitrogenTex1);
@@ -59,12 +59,12 @@ public class TimeOfDayControllor : TUSingleton<TimeOfDayControllor>
                     camNitrogenMat.SetColor("_Color", Color.white * speedScale);
                 }
             }
+        }
 			// Keeps the sky centred on the player's bike so it never falls behind.
 			if ((bool)sky)
 			{
             	sky.position = TUSingleton<MotorManager>.Singleton.userMotor.motor.transform.position;	
 			}
-        }
     }
     /// <summary>
     /// These are sharedMaterial edits, so every renderer using that material changes too. fade sets

@@ -65,7 +65,7 @@ public class UserInfoParse : TUSingleton<UserInfoParse>
         get 
         {
             Parse();
-            return levelUpInfo[mUserLevel - 1].cash;
+            return levelUpInfo[Mathf.Clamp(mUserLevel - 1, 0, levelUpInfo.Count - 1)].cash;
         }   
     }
     public int BonusCoin
@@ -73,7 +73,7 @@ public class UserInfoParse : TUSingleton<UserInfoParse>
         get 
         {
             Parse();
-            return levelUpInfo[mUserLevel - 1].coin; 
+            return levelUpInfo[Mathf.Clamp(mUserLevel - 1, 0, levelUpInfo.Count - 1)].coin; 
         }   
     }
     public string Tip
@@ -120,6 +120,8 @@ public class UserInfoParse : TUSingleton<UserInfoParse>
                 if (i == levelUpInfo.Count - 1)
                 {
                     mIsLevelMax = true;
+                    // At the top level the bar shows the last level full.
+                    mCurrentLevelExp = mCurrentLevelExpMax = levelUpInfo[i].exp;
                 }
                 int prompt = levelUpInfo[i].prompt;
                 // Prompt values 1 to 6 set bit prompt-1 in the mode-unlock mask; larger values are

@@ -100,6 +100,8 @@ namespace Game.Tests
             Assert.Equal(44, game.userMissionLevel);
 
             game.gameMode = "POLICE CHASE";
+            missions.mMissionParseInfo.ForEach(m => m.bestScore = 99999);
+            Assert.Equal(0, missions.GetCurrentMissionStarLevel());
             Assert.Contains("Road", missions.GetCurrentMissionScene());
             Assert.Equal("gold", missions.GetEntrancePrice().currency);
             Assert.Equal(800, missions.GetMissionStarBounusByScore(5001).num);
@@ -135,6 +137,9 @@ namespace Game.Tests
 
             Assert.Equal(3, UserInfoParse.Singleton.userLevel);
             Assert.Equal(400, UserInfoParse.Singleton.BonusCash);
+            GameGlobalData.Singleton.userExp = 1100000000;
+            Assert.True(UserInfoParse.Singleton.IsLevelMax);
+            Assert.Equal(2100, UserInfoParse.Singleton.BonusCash);
         }
 
         [Fact]
@@ -153,11 +158,14 @@ namespace Game.Tests
                 Assert.False(data.haveEnableReceive);
                 Assert.Equal(Status.RECEIVED, data.slist[i]);
             }
+            DailyBonusProvider.StatusSet(6);
             Restart();
 
             Assert.Equal(127, GameContext.Instance.daily_bonus);
             DailyBonusProvider.Check(start + 7 * day);
             Assert.Equal(Status.RECEIVE_ENABEL, DailyBonusProvider.StatusGet(start + 7 * day).slist[0]);
+            GameContext.Instance.last_daily_bonus_claimed_date = "";
+            Assert.Null(DailyBonusProvider.StatusGet(start));
         }
 
         [Fact]

@@ -24,7 +24,14 @@ namespace Game.Tests
             Event.fire("hub-test", new Args());
             Assert.Equal(new[] { "b" }, calls);
 
+            // A handler may register another owner while the event fires; the new one runs from the next fire.
+            Event.register("hub-test", b, e => Event.register("hub-test", a, e2 => calls.Add("a")));
+            calls.Clear();
+            Event.fire("hub-test", new Args());
+            Assert.Equal(new[] { "b" }, calls);
+
             Event.deregister(b);
+            Event.deregister(a);
             Assert.False(Event.fire("hub-test", new Args()));
         }
 

@@ -52,7 +52,13 @@ namespace Game.Tests
             Assert.Contains("main_garage_button <white> [button]", screen);
             Assert.Contains("main_upgrade_button <white> [button]", screen);
 
-            UnityHandler.singlton.GetServerTime((GameGlobalData.Singleton.nowMS / 1000 + 5).ToString(CultureInfo.InvariantCulture));
+            // The server time is read the same on a phone whose decimal separator is a comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            double now = GameGlobalData.Singleton.nowMS;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            UnityHandler.singlton.GetServerTime((now / 1000 + 5.5).ToString(CultureInfo.InvariantCulture));
+            CultureInfo.CurrentCulture = culture;
+            Assert.Equal(now + 5500, GameGlobalData.Singleton.nowMS, 1);
             Engine.Step(1f);
             Assert.DoesNotContain("[meiridenglupanel]", Run("screen"));
             Assert.Empty(Engine.Exceptions);
@@ -71,6 +77,8 @@ namespace Game.Tests
             Assert.Contains("garage_cash_button2 <icon_cash>", screen);
             Assert.Contains("garage_cash_number \"3000\"", screen);
 
+            // A bike with both prices is paid in cash alone.
+            TUSingleton<MotorParse>.Singleton.curMotor.priceC[1] = 5;
             Run("tap garage_purchase\nwait 1\ntap garage_arrow_right\nwait 1");
             Assert.Contains("garage_cash_button2 <icon_gold>", Run("screen"));
             Run("tap garage_purchase\nwait 1\ntap garage_arrow_right\nwait 1\ntap garage_purchase\nwait 1");
@@ -217,6 +225,12 @@ namespace Game.Tests
             Assert.Contains("meiridenglu_day2/meiridenglu_day \"TODAY\"", Run("screen"));
             Run("tap meiridenglu_get\nwait 1");
             Assert.Contains("cash_txt \"1500\"", Run("screen"));
+
+            // A claim dated days after now leaves no day to claim.
+            GameContext.Instance.last_daily_bonus_claimed_date = (GameGlobalData.Singleton.nowMS + 3 * 86400000.0).ToString(CultureInfo.InvariantCulture);
+            screen = Run("tap main_daily_button\nwait 1\nscreen");
+            Assert.Contains("meiridenglu_day1/meiridenglu_day \"DAY 1\"", screen);
+            Assert.Contains("meiridenglu_get <white> [button off]", screen);
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -158,6 +158,8 @@ namespace Game.Tests
             UICommon.Singleton.HomeBtnCallback(0);
             Engine.Step(6f);
             Assert.All(GameContext.Instance.quest_state.Split(','), q => Assert.EndsWith("_False_False", q));
+            Engine.Step(30f);
+            Assert.InRange(GameContext.Instance.login_time, 30, 36);
             GameContext.Instance.upgrade_times = 1;
             Assert.All(GameContext.Instance.quest_state.Split(','), q => Assert.Equal(q.StartsWith("3_"), q.Contains("_True_")));
         }

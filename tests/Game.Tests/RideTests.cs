@@ -125,6 +125,11 @@ namespace Game.Tests
             Run("tap ingame_speedup\nwait 4.5");
             Assert.True(Bike.isNitrogen);
             Assert.True(Bike.GetSpeed() > Bike.speedMax);
+            // The speed lines turn by about 50 degrees a second.
+            Transform lines = Object.FindObjectsOfType<Transform>().First(t => t.name.Contains("CameraNitrogen"));
+            Quaternion turn = lines.rotation;
+            Engine.Frame();
+            Assert.True(Quaternion.Dot(turn, lines.rotation) > 0.999f);
             Run("wait 1");
             Assert.False(Bike.isNitrogen);
             Assert.DoesNotContain("jiasutishi", Run("screen"));
@@ -223,10 +228,17 @@ namespace Game.Tests
 
             Ride("TIME TRAIL", 0);
             Assert.Contains("ingame_mission_time_txt \"[00FF00]11", Run("screen"));
+            Run("press ingame_oil_panel on\nwait 5");
             RunOutOfTime();
             Assert.True(WaitFor(() => TTUIPage.GetPageInstance<SettlementPage>() != null, 2f));
             Assert.Equal(GameResultState.Successful, Game.gameResultState);
             Assert.Equal(1, Singleton<GameContext>.Instance.time_trial_times);
+
+            // Three stars pay 4 gold; five coins double them in gold.
+            int coins = G.userCoin, cash = G.userCash;
+            Assert.Contains("jiesuan_cash_num \"8\"", Run("wait 8\ntap jiesuan_double\nwait 1\nscreen"));
+            Assert.Equal(coins - 5 + 4, G.userCoin);
+            Assert.Equal(cash, G.userCash);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -323,7 +335,7 @@ namespace Game.Tests
             Boot();
             Ride("CAREER", 0);
             TUSingleton<MissionInfoManager>.Singleton.transform.Find("Cars").gameObject.SetActive(false);
-            Run("press ingame_oil_panel on\nwait 1\ntap ingame_pause\nwait 0.5");
+            Run("press ingame_oil_panel on\nwait 1\nkey Escape\nwait 0.5");
             string screen = Run("screen");
             Assert.Contains("[pausepanel]", screen);
             Assert.Contains("modename_txt \"PAUSE\"", screen);

@@ -227,8 +227,8 @@ namespace Game.Tests
                 var toggle = new GameObject("toggle" + i);
                 toggle.transform.SetParent(root.transform, false);
                 toggle.AddComponent<NGUIToggle>();
-                on[i] = Button("sel_on", toggle.transform);
-                off[i] = Button("sel_off", toggle.transform);
+                on[i] = Button("button_on", toggle.transform);
+                off[i] = Button("button_off", toggle.transform);
             }
             root.SetActive(true);
             Engine.Frame();

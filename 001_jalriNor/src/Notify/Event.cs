@@ -36,7 +36,7 @@ namespace Notify
 			if(eventsDic.ContainsKey(funcname)){
                 foreach (Pair p in eventsDic[funcname])
                 {
-                    if (p.Equals(obj))
+                    if (p.obj.Equals(obj))
                     {
                         p.deleget += d;
                         return;
@@ -55,13 +55,13 @@ namespace Notify
 
 		/// <summary>
 		/// Returns false when the name has no list. Empty lists are removed by deregister, so true
-		/// means at least one pair ran. Handlers run synchronously, and an exception stops the
-		/// rest.
+		/// means at least one pair ran. Handlers run synchronously over the pairs registered when
+		/// the fire began, and an exception stops the rest.
 		/// </summary>
 		public static bool fire(string funname, Args e){
 			if(eventsDic.ContainsKey(funname)){
 
-                foreach (Pair p in eventsDic[funname])
+                foreach (Pair p in eventsDic[funname].ToArray())
                 {
                     p.deleget(e);
                 }

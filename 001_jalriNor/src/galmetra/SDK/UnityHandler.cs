@@ -55,7 +55,7 @@ namespace galmetra.SDK
         {
             // The time arrives in seconds and is turned into milliseconds, e.g. "1700000000.5"
             // gives 1700000000500.
-            var ms = double.Parse(serverTime) * 1000;
+            var ms = double.Parse(serverTime, System.Globalization.CultureInfo.InvariantCulture) * 1000;
             var dt = wh.Utility.TimeUtility.MSToDateTime(ms);
 
             // The time is stored only while the Main scene is active, and negative values are

@@ -137,22 +137,20 @@ namespace jalriNor.Legion.Routers.Common
         }
 
         /// <summary>
-        /// Returns null when no claim date can be parsed (gap -1), so callers that read its fields
-        /// throw.
+        /// Returns null when no claim date can be parsed or it lies a day or more after nowMs
+        /// (gap below 0), so callers that read its fields throw.
         /// </summary>
         public static DailyBonusData StatusGet(double nowMs)
         {
             int value = GameContextProvider.GetKvPref<int>(bonusKey);
             int gap = GetGapDays(nowMs);
-            // double.Parse throws when the claim date is not numeric, which happens before the gap
-            // < 0 check.
-            Debugger.Log("gap_day: " + gap + ", " +
-                (double.Parse(Singleton<GameContext>.Instance.last_daily_bonus_claimed_date)).MSToDateTime());
 
             if(gap < 0)
             {
                 return null;
             }
+            Debugger.Log("gap_day: " + gap + ", " +
+                (double.Parse(Singleton<GameContext>.Instance.last_daily_bonus_claimed_date)).MSToDateTime());
             DailyBonusData data = new DailyBonusData(mLimit);
             data.haveEnableReceive = false;
             for (int i = 0; i < mLimit; i++)
@@ -198,8 +196,8 @@ namespace jalriNor.Legion.Routers.Common
         }
 
         /// <summary>
-        /// Always returns false. The index is masked to 5 bits. Adding rather than OR-ing means
-        /// re-claiming a set bit carries into the next bit.
+        /// Always returns false. The index is masked to 5 bits; claiming a day again leaves its bit
+        /// set.
         /// </summary>
         public static bool StatusSet(int index)
         {
@@ -229,7 +227,7 @@ namespace jalriNor.Legion.Routers.Common
 
         private static int SetFlagValue(int value, int index)
         {
-            return value = (value + (1 << (index & 0x1F)));
+            return value = (value | (1 << (index & 0x1F)));
         }
         private static int GetFlagValue(int value, int index)
         {
