@@ -176,6 +176,14 @@ namespace Game.Tests
             Assert.Equal(10f, Game.overtakeCash);
             Assert.Equal(2, Singleton<GameContext>.Instance.overtake_car);
 
+            // A car boxed in on both sides when its lane-change time comes keeps its lane.
+            Car[] three = Object.FindObjectsOfType<Car>().Where(c => !c.isPoliceCar).Take(3).ToArray();
+            three[1].transform.position = three[0].transform.position + three[0].transform.right * 2.5f;
+            three[2].transform.position = three[0].transform.position - three[0].transform.right * 2.5f;
+            three[0].landChangeDir = 1;
+            typeof(Car).GetMethod("LandChangeDirection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(three[0], null);
+            Assert.Equal(0, three[0].landChangeDir);
+
             // The road streams on: three sections, the one left behind recycled with its traffic.
             Assert.True(WaitFor(() => Bike.transform.position.z > 450f, 20f));
             Transform[] sections = maps.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
