@@ -131,8 +131,6 @@ public abstract class AbsPool<T> : MonoBehaviour where T : UnityEngine.Object {
                 Item item = new Item(index, instantiate, false);
                 poolItemDic[objName].instantiate.Add(item);
             }
-            t = null;
-            instantiate = null;
         }
         else
         {
@@ -150,8 +148,6 @@ public abstract class AbsPool<T> : MonoBehaviour where T : UnityEngine.Object {
                 Item item = new Item(index, instantiate, false);
                 poolItem.instantiate.Add(item);
             }
-            t = null;
-            instantiate = null;
             poolItemDic.Add(objName, poolItem);
         }
     }

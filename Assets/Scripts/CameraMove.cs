@@ -42,7 +42,6 @@ public class CameraMove : BaseBehaviour
     /// </summary>
     void Fresh(){                
         float yAngle =Mathf.LerpAngle(transform.eulerAngles.y,target.eulerAngles.y,smooth*Time.deltaTime);
-        float xAngle =Mathf.LerpAngle(transform.eulerAngles.x, target.eulerAngles.x+Angle, smooth*Time.deltaTime);
         Vector3 position =target.position;
         position +=Quaternion.Euler(Angle,yAngle, 0) * new Vector3(0.0f, 0.0f, -distance);
         transform.rotation =Quaternion.Euler(Angle,yAngle,0);

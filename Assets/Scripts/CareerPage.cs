@@ -261,7 +261,6 @@ public class CareerPage : TTUIPage
 
     void PageTween()
     {
-        Vector2 from = -Vector2.right * prePageIndex;
         // Each page moves the anchor by one whole relative unit, so page 3 targets (-3, 0).
         Vector2 to = -Vector2.right * curPageIndex;
         // The tween reads the current offset, so a new swipe during a tween continues from where

@@ -184,7 +184,6 @@ public class ColorPage : TTUIPage
 
             csi.col = csi.btn.GetComponent<UISprite>().color;
 
-            cols[i] = new Color();
             cols[i] = csi.col;
 
             csi.selected = csi.btn.transform.FindChild("color_selected").GetComponent<UISprite>();
@@ -226,9 +225,7 @@ public class ColorPage : TTUIPage
            
 			// Set on every press, whichever branch follows.
 			comfirmColored = true;
-            bool ishaveColor = IsColorHaved();
-
-            if (ishaveColor)
+            if (IsColorHaved())
             {
                 // The colour is already owned: save and repaint with no charge.
                 TUSingleton<MotorParse>.Singleton.curMotor.color.Save(selectColor.index);

@@ -189,7 +189,7 @@ public class DailyRewardPage : TTUIPage
                 }
                 if (status == DailyBonusProvider.DailyBonusStatus.RECEIVE_ENABEL)
                 {
-                    rewardInfos[i].day.text = string.Format("TODAY");
+                    rewardInfos[i].day.text = "TODAY";
                 }
                 else
                 {

@@ -72,19 +72,19 @@ public class FlashSalePage : TTUIPage
         closeBtn = transformCached.FindChild("xianshitegou/xianshitegou_lto1/xianshitegou_lto_off").gameObject.AddButton();
 
         EventDelegate.Set(buyBtn.onClick,
-            new EventDelegate.Callback(() =>
+            () =>
             {
                 Debugger.Log(string.Format("Flash Sale Purchase request: {0}", curFlashSaleIndex));
                 // The SDK purchase id is the offer index offset by FlashSaleIndex;
                 // PurchaseCallback subtracts the same offset, so both must use one constant.
                 TUGlobalSingleton<SDKConnect>.Singleton.Purchase(FlashSaleIndex + curFlashSaleIndex);
-            }));
+            });
 
         EventDelegate.Set(closeBtn.onClick,
-            new EventDelegate.Callback(() =>
+            () =>
             {
                 TTUIPage.ClosePage(this);
-            }));
+            });
     }
 
     public override void Active()
@@ -131,7 +131,6 @@ public class FlashSalePage : TTUIPage
 
         if (goods.Length == 3)
         {
-            int index = 0;
             for (int i = 0; i < goodGos.Length; i++)
             {
                 goodGos[i].gameObject.SetActiveRecursively(true);
@@ -139,7 +138,6 @@ public class FlashSalePage : TTUIPage
                 rewards[i] = new RewardInfo();
                 rewards[i].icon = goodGos[i].FindChild("xianshitegou_icon").GetComponent<UISprite>();
                 rewards[i].num = goodGos[i].FindChild("xianshitegou_num").GetComponent<UILabel>();
-                index++;
             }
         }
         else if (goods.Length == 2)

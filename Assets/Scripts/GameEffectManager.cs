@@ -85,8 +85,7 @@ public class GameEffectManager : TUSingleton<GameEffectManager> {
 	//不自动销毁的方式
 	public GameObject PlayWorldEffectManual (EffectType type, Vector3 pos, bool isLoop = false, Transform p = null)
 	{
-		GameObject effect = null;
-        effect=ObjectPoolProvider.Instance.CreateEx(string.Format("Particles/{0}", type.ToString()));
+		GameObject effect = ObjectPoolProvider.Instance.CreateEx(string.Format("Particles/{0}", type.ToString()));
 		if(effect != null){
 			SetEffect (effect, p, pos);
 			PlayEffect (effect, isLoop);

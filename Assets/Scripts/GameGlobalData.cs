@@ -110,7 +110,7 @@ public class GameGlobalData : TUGlobalSingleton<GameGlobalData>
 	public bool isNotifyOn //通知开关
 	{
 		// The notification flag is stored as an int: 0 means off and any other value means on.
-		get { return GameContext.Instance.notification == 0 ? false : true; }
+		get { return GameContext.Instance.notification != 0; }
 		set { GameContext.Instance.notification = value ? 1 : 0; }
 	} 
 

@@ -145,7 +145,7 @@ public class GameSceneManager : TUGlobalSingleton<GameSceneManager>
 
         Debugger.Log(string.Format("scene: {0}!", levelName));
         operation = TUGlobalSingleton<ResourcesManager>.Singleton.LoadLevel(levelName, () => {
-            Debugger.Log(string.Format("finished callback!"));
+            Debugger.Log("finished callback!");
             StartCoroutine(LoadCompelete(preloadfunc,loadedfunc));
         }, true, false);
     }

@@ -253,7 +253,7 @@ public class GarageControllor : TUSingleton<GarageControllor>
 
     private void InitData()
     {
-        Transform motor = (GameObject.Find("Motor")).transform;
+        Transform motor = GameObject.Find("Motor").transform;
         effectTsf = motor.FindChild("EffectSpawn");
         spawn = motor.FindChild("Spawn").transform;
         target = motor.FindChild("Target").transform;

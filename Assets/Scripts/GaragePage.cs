@@ -129,17 +129,17 @@ public class GaragePage : TTUIPage
         leftBtn = transformCached.FindChild("garage_features/garage_arrow_left").gameObject.AddButton();
 
         EventDelegate.Set(rightBtn.onClick,
-            new EventDelegate.Callback(() =>
+            () =>
             {
                 // The second argument picks the direction: true moves right, false moves left.
                 TUSingleton<UICommon>.Singleton.MotoArrowChange(true, true);
                 
-            }));
+            });
         EventDelegate.Set(leftBtn.onClick, 
-            new EventDelegate.Callback(() => 
+            () => 
             {
                 TUSingleton<UICommon>.Singleton.MotoArrowChange(true, false);
-            }));
+            });
     }
 
     private void InitBikeInfo()
@@ -202,7 +202,7 @@ public class GaragePage : TTUIPage
         buyText = buyBtn.transform.FindChild("garage_cash_number").GetComponent<UILabel>();
 
         EventDelegate.Set(buyBtn.onClick,
-            new EventDelegate.Callback(() =>
+            () =>
             {
                 if (!TUSingleton<MotorParse>.Singleton.curMotor.got)
                 {
@@ -260,7 +260,7 @@ public class GaragePage : TTUIPage
                         }
                     }
                 }
-            }));
+            });
     }
 
     /// <summary>

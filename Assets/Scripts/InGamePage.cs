@@ -136,7 +136,7 @@ public class InGamePage : TTUIPage
     void InitPauseButton()
     {
         pauseBtn = transformCached.FindChild("ingame_toppanel/ingame_pause").gameObject.AddButton();
-        EventDelegate.Set(pauseBtn.onClick, new EventDelegate.Callback(() =>
+        EventDelegate.Set(pauseBtn.onClick, () =>
         {
             // Pausing is accepted only while the race is running, so a second tap during a
             // tutorial or an already open pause does nothing.
@@ -145,7 +145,7 @@ public class InGamePage : TTUIPage
                 TUSingleton<AudioManager>.Singleton.PlaySound(TTUIRoot.Instance.audio, "fx_button");
                 ShowPage<PausePage>();
             }
-        }));
+        });
     }
 
     private void InitPress()

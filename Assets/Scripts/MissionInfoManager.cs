@@ -415,9 +415,8 @@ public class MissionInfoManager : TUSingleton<MissionInfoManager>
 			midTransform.gameObject.SetActiveRecursively(true);
 		}
 
-		Transform endConnectTsf2 = (go.transform.FindChild("connect"));
 		// The connect point gets a MissionCreator component.
-		MonoUtility.AddComponent<MissionCreator>(endConnectTsf2.gameObject);
+		MonoUtility.AddComponent<MissionCreator>(go.transform.FindChild("connect").gameObject);
 		go.transform.position = position;
 		go.transform.rotation = rotation;
 		go.transform.localScale = Vector3.one;

@@ -556,8 +556,7 @@ public class MissionParse:TUSingleton<MissionParse>
    
 	public int GetOneKilometerLimitTimeLength()
 	{
-		float[] temp = mMissionParseInfo[missionIndex].limitTime;
-		return temp.Length;
+		return mMissionParseInfo[missionIndex].limitTime.Length;
 	}
 	  
 	public float GetOneKilometerLimitTime(int index)

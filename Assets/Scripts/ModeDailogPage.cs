@@ -93,7 +93,6 @@ public class ModeDailogPage : TTUIPage
         for (int i = bonusInfo.Length; i > 0; --i)
         {
             var index = bonusInfo.Length - i;
-            bonusInfo[index] = default(BonusInfo);
             bonusInfo[index].targetScore = star.FindChild(string.Format("star{0}/txt",i)).GetComponent<UILabel>();
             bonusInfo[index].icon = star.FindChild(string.Format("star{0}/cash_pic", i)).GetComponent<UISprite>();
             bonusInfo[index].num = star.FindChild(string.Format("star{0}/cash_txt", i)).GetComponent<UILabel>();
@@ -314,8 +313,7 @@ public class ModeDailogPage : TTUIPage
         }
         double curTime = TimeUtility.DateTimeToSeconds(DateTime.Now);
 
-        double surplusTime = modeLimit - (curTime - lastPlaydDate);
-        return surplusTime;
+        return modeLimit - (curTime - lastPlaydDate);
 
     }
     public static bool IsFree(string mode)

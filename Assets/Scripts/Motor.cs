@@ -751,7 +751,7 @@ public class Motor : Vehicle
         // Worked example with speedMax 100, speed 50, mGas 30, idle 10 and no brake: (30 - 10 - 0)
         // * ((100 - 50) / 100 + 0.2) = 20 * 0.7 = 14 per second. The 0.2 term keeps some
         // acceleration even at speedMax. Braking or idling below `idle` makes the change negative.
-        float moveSpeed = speed.magnitude + (mGas - idle - mBrake) * ((speedMax - speed.magnitude) / speedMax + 0.2f) * Time.deltaTime * 1;
+        float moveSpeed = speed.magnitude + (mGas - idle - mBrake) * ((speedMax - speed.magnitude) / speedMax + 0.2f) * Time.deltaTime;
 		if (moveSpeed > speedLimit)
 		{
 			moveSpeed = speedLimit;

@@ -205,12 +205,11 @@ public class MotorParse : TUSingleton<MotorParse>
                 array[2] += 1;
                 // Floats are written with the current culture, so the separator must parse back
                 // with float.Parse.
-                string content = string.Format("{0}_{1}_{2}_{3}",
+                updateItem = string.Format("{0}_{1}_{2}_{3}",
                     this.array[0],
                     this.array[1],
                     this.array[2],
                     this.array[3]);
-                updateItem = content;
                 RouterDefault.ModelIns.Update<BikeShop>(TUSingleton<MotorParse>.Singleton.motorsList[TUSingleton<MotorParse>.Singleton.selectMotorIndex]);
             }
         }
@@ -255,8 +254,7 @@ public class MotorParse : TUSingleton<MotorParse>
                 BikeShop curMotor = TUSingleton<MotorParse>.Singleton.motorsList[TUSingleton<MotorParse>.Singleton.selectMotorIndex];
                 if(!isExist)
                 {
-                    var newString = string.Format("{0}_{1}", curMotor.colorown, index);
-                    curMotor.colorown = newString;
+                    curMotor.colorown = string.Format("{0}_{1}", curMotor.colorown, index);
                 }
                 curMotor.color = index;
                 RouterDefault.ModelIns.Update<BikeShop>(curMotor);

@@ -25,7 +25,7 @@ public class NGUIRes
             string[] tmp = path.Split('.');
             string atlasName = tmp[0];
             GameObject obj = Resources.Load(atlasName) as GameObject;
-            UIAtlas uiAtlas = (UIAtlas)obj.GetComponent<UIAtlas>();
+            UIAtlas uiAtlas = obj.GetComponent<UIAtlas>();
 
 
             return uiAtlas;

@@ -135,7 +135,7 @@ public class SettingPage : TTUIPage
     /// </summary>
     void InitButton(ButtonGroup btnGroup, string path)
     {
-        Transform a = transformCached.FindChild(string.Format("setting_setting"));
+        Transform a = transformCached.FindChild("setting_setting");
         btnGroup.leftText = a.FindChild(string.Format("{0}/setting_choose_bg/setting_txt1", path)).GetComponent<UILabel>();
         btnGroup.leftMask = a.FindChild(string.Format("{0}/setting_choose_bg/setting_choose_button1", path)).GetComponent<UISprite>();
         btnGroup.left = btnGroup.leftMask.gameObject.AddButton();

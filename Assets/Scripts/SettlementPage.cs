@@ -398,12 +398,12 @@ public class SettlementPage : TTUIPage
             // N1 gives one decimal with group separators; in an English-style culture, 1234.56
             // shows as "1,234.6".
             timeLeftText.text = string.Format("LEFT TIME: {0:N1}", surplusTime);
-            timeLeftScoreText.to = Mathf.CeilToInt((int)Mathf.CeilToInt(TUSingleton<GameControllor>.Singleton.timeLeftScore));
+            timeLeftScoreText.to = Mathf.CeilToInt(TUSingleton<GameControllor>.Singleton.timeLeftScore);
         }
         else
         {
             timeLeftText.text = string.Format("RACE TIME: {0:N1}", TUSingleton<MotorManager>.Singleton.userMotor.motor.runedTime);
-            timeLeftScoreText.to = Mathf.CeilToInt((int)Mathf.CeilToInt(TUSingleton<GameControllor>.Singleton.elapsedTimeScore));
+            timeLeftScoreText.to = Mathf.CeilToInt(TUSingleton<GameControllor>.Singleton.elapsedTimeScore);
         }
         highSpeedText.text = string.Format("HIGH SPEED: {0}", Mathf.CeilToInt(TUSingleton<MotorManager>.Singleton.userMotor.motor.curHighSpeed));
         highSpeedScoreText.to = Mathf.CeilToInt(TUSingleton<GameControllor>.Singleton.highSpeedScore);
@@ -442,7 +442,7 @@ public class SettlementPage : TTUIPage
         {
             MissionParse.BonusData data = TUSingleton<MissionParse>.Singleton.GetMissionStarBounusByScore(Mathf.CeilToInt(TUSingleton<GameControllor>.Singleton.totalScore));
             rewardText.to = cash;
-            if (data.currency.Equals(("gold")))
+            if (data.currency.Equals("gold"))
             {
                 rewardIconSp.spriteName = "icon_gold";
                 TUSingleton<UICommon>.Singleton.BuyCoin(cash);

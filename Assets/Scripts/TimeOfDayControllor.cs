@@ -61,7 +61,7 @@ public class TimeOfDayControllor : TUSingleton<TimeOfDayControllor>
             }
         }
 			// Keeps the sky centred on the player's bike so it never falls behind.
-			if ((bool)sky)
+			if (sky)
 			{
             	sky.position = TUSingleton<MotorManager>.Singleton.userMotor.motor.transform.position;	
 			}

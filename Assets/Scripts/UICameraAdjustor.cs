@@ -18,17 +18,13 @@ public class UICameraAdjustor : MonoBehaviour
 
     private void SetCameraSize()
     {
-        float size = 0;
-
         float stass = stand_width / stand_height;
         float ds = device_width / device_height;
         // Only screens narrower than 480:800 (0.6) are changed. For 720x1600, ds is 0.45 and size
         // is 0.6/0.45 ≈ 1.33.
         if (ds < stass)
         {
-            size = stass / ds;
-
-            camera.orthographicSize = size;
+            camera.orthographicSize = stass / ds;
 
         }
     }

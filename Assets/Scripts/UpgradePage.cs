@@ -147,23 +147,22 @@ public class UpgradePage : TTUIPage
             // Cash is spent before the save call, so a failed save still costs the price.
             TUSingleton<UICommon>.Singleton.SpendCash("Upgrade", price);
             commonTopPage.FreshMoney();
-            bool isSucced = false;
             if (index == 0)
             {
                 // The rank gain label is set from Step before saving, so it shows the gain of this
                 // upgrade.
                 rankAddText.text = string.Format("+{0}", TUSingleton<MotorParse>.Singleton.curMotor.power.Step);
-                isSucced = TUSingleton<MotorParse>.Singleton.SaveCurrentMotoPowerData();
+                TUSingleton<MotorParse>.Singleton.SaveCurrentMotoPowerData();
             }
             else if (index == 1)
             {
                 rankAddText.text = string.Format("+{0}", TUSingleton<MotorParse>.Singleton.curMotor.handing.Step);
-                isSucced = TUSingleton<MotorParse>.Singleton.SaveCurrentMotoHandingData();
+                TUSingleton<MotorParse>.Singleton.SaveCurrentMotoHandingData();
             }
             else if (index == 2)
             {
                 rankAddText.text = string.Format("+{0}", TUSingleton<MotorParse>.Singleton.curMotor.braking.Step);
-                isSucced = TUSingleton<MotorParse>.Singleton.SaveCurrentMotoBrakingData();
+                TUSingleton<MotorParse>.Singleton.SaveCurrentMotoBrakingData();
             }
             jalriNor.Cs.Singleton<GameContext>.Instance.upgrade_times++;
 

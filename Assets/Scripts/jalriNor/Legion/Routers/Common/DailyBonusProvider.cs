@@ -227,7 +227,7 @@ namespace jalriNor.Legion.Routers.Common
 
         private static int SetFlagValue(int value, int index)
         {
-            return value = (value | (1 << (index & 0x1F)));
+            return value | (1 << (index & 0x1F));
         }
         private static int GetFlagValue(int value, int index)
         {
