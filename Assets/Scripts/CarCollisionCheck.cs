@@ -12,8 +12,9 @@ public class CarCollisionCheck : BaseBehaviour
 	
 	public void OnTriggerStay(Collider other)
 	{
-		// Only layer 10 reacts. Police contact always crashes the rider and removes the car.
-		if(other.collider.gameObject.layer==10)                                              
+		// Only the rider's layer (PlayerMoto) reacts. Police contact always crashes the rider and
+		// removes the car.
+		if(other.collider.gameObject.layer==(int)FacadeAndroidVariable.CarCollisionType.PlayerMoto)                                              
 		{
 			if(!car.isPoliceCar)
 			{
@@ -28,7 +29,7 @@ public class CarCollisionCheck : BaseBehaviour
 				if(dist>car.length*0.25f)
 				{
 					ObjectPoolProvider.Instance.DestroyEx(gameObjectCached);
-				}else if(motor.speed.magnitude>80 ||!sameDir )
+				}else if(motor.speed.magnitude>GameGlobalData.DEATH_SPEED ||!sameDir )
 				{
 					TUSingleton<MotorManager>.Singleton.userMotor.motor.CrashResult();
 					ObjectPoolProvider.Instance.DestroyEx(gameObjectCached);

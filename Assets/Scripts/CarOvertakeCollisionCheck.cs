@@ -24,10 +24,10 @@ public class CarOvertakeCollisionCheck : BaseBehaviour
 	/// </summary>
 	public void OnTriggerEnter(Collider other)
 	{
-		if(other.collider.gameObject.layer==10)                                              
+		if(other.collider.gameObject.layer==(int)FacadeAndroidVariable.CarCollisionType.PlayerMoto)                                              
 		{
 			motor=other.GetComponent<Motor>();
-			if(motor!=null && motor.speed.magnitude>=80)
+			if(motor!=null && motor.speed.magnitude>=GameGlobalData.HIGH_SPEED)
 			{
 				isWillOvertaked=true;
 			}
@@ -37,11 +37,11 @@ public class CarOvertakeCollisionCheck : BaseBehaviour
 	{
 		// It counts on exit only if the rider is still at 80 or more. Any armed exit restarts the
 		// 3-second window, whether or not it counts.
-		if(other.collider.gameObject.layer==10 && isWillOvertaked&& Time.time>preTime+intervalTime)                                              
+		if(other.collider.gameObject.layer==(int)FacadeAndroidVariable.CarCollisionType.PlayerMoto && isWillOvertaked&& Time.time>preTime+intervalTime)                                              
 		{
 			preTime=Time.time;
 			motor=other.GetComponent<Motor>();
-			if(motor!=null && motor.speed.magnitude>=80)
+			if(motor!=null && motor.speed.magnitude>=GameGlobalData.HIGH_SPEED)
 			{
 				isWillOvertaked=false;
 				TUSingleton<MotorManager>.Singleton.userMotor.motor.OvertakeResult(other.transform.position);

@@ -190,7 +190,7 @@ public class InGamePage : TTUIPage
         // tutorial; the global flag keeps it from showing again in later races.
         if (TUGlobalSingleton<GameGlobalData>.Singleton.gameMode.Equals("CAREER"))
         {
-            if (speed > 80)
+            if (speed > GameGlobalData.HIGH_SPEED)
             {
                 if (!TUGlobalSingleton<GameGlobalData>.Singleton.tutorialOvertake && !tutorialPage.overtakeActive)
                 {

@@ -304,7 +304,7 @@ public class Motor : Vehicle
 		{
 			// Touching the boundary above 80 is a crash. Below that it is a scrape that kills gas
 			// and brakes hard.
-			if (speed.magnitude > 80)
+			if (speed.magnitude > GameGlobalData.DEATH_SPEED)
 			{
 				Crash(true);
 				return;
@@ -628,7 +628,7 @@ public class Motor : Vehicle
 	
 	void RunedTimeCheck()
 	{
-		if (speed.magnitude > 80)
+		if (speed.magnitude > GameGlobalData.HIGH_SPEED)
 		{
 			runedTime += Time.deltaTime;
 		}
@@ -651,7 +651,7 @@ public class Motor : Vehicle
 			// Distance cash is 0.05 per unit of mileage, so 1000 gives 50. It reuses the horn
 			// length constant as its rate.
 			TUSingleton<GameControllor>.Singleton.tatolDisCash = mileage * 0.001f * WHISTEL_DETECT_LENGTH;
-			if (this.speed.magnitude > 80)
+			if (this.speed.magnitude > GameGlobalData.HIGH_SPEED)
 			{
 				// Earns 2 cash per second spent above 80.
 				TUSingleton<GameControllor>.Singleton.highSpeedCash += Time.deltaTime * 2f;

@@ -52,7 +52,7 @@ public class QuestListener : TUGlobalSingleton<QuestListener>
         if (GameContext.Instance.quest_state.Equals("null"))
         {
             // Picks 4 distinct quest indices, so questInfo must hold at least QUEST_NUM rows.
-            int[] randArray = MathUtility.GetUnrepeatIntValue(questInfo.Count, 4).ToArray();
+            int[] randArray = MathUtility.GetUnrepeatIntValue(questInfo.Count, QUEST_NUM).ToArray();
 
             // Builds "index_completed_claimed" entries joined by commas, e.g.
             // "3_False_False,7_False_False,0_False_False,5_False_False".
