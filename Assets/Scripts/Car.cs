@@ -171,7 +171,7 @@ public class Car : Vehicle
             return;
         }
         SpeedCheck();
-        ReapLandCheck();
+        LandChangeCheck();
         BoundaryCheck(7680);
     }
 
@@ -200,13 +200,13 @@ public class Car : Vehicle
     {
         // Spin per frame is deltaTime * speed * 300. At 20 units/s and 60 fps that is 100 per
         // frame.
-        const float num=300;
+        const float spinFactor=300;
         if(wheelFrontTsf)
-            wheelFrontTsf.RotateAround(wheelFrontTsf.right,Time.deltaTime*speed.magnitude*num);
+            wheelFrontTsf.RotateAround(wheelFrontTsf.right,Time.deltaTime*speed.magnitude*spinFactor);
         if(wheelBackTsf)
-            wheelBackTsf.RotateAround(wheelBackTsf.right,Time.deltaTime*speed.magnitude*num);
+            wheelBackTsf.RotateAround(wheelBackTsf.right,Time.deltaTime*speed.magnitude*spinFactor);
         if(wheelMidTsf)
-            wheelMidTsf.RotateAround(wheelMidTsf.right,Time.deltaTime*speed.magnitude*num);
+            wheelMidTsf.RotateAround(wheelMidTsf.right,Time.deltaTime*speed.magnitude*spinFactor);
     }
      void TargetCarCheck()
     {
@@ -316,7 +316,7 @@ public class Car : Vehicle
     /// Lane-change cycle. Wait out landChangeTriggerDelayTime and pick a side, then run the timed
     /// phases. When a change ends, the lamp turns off and the wait restarts.
     /// </summary>
-    void ReapLandCheck()
+    void LandChangeCheck()
     {
         if(!isLandChange)
         {

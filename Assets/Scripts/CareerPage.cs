@@ -41,9 +41,9 @@ public class CareerPage : TTUIPage
     int prePageIndex;
     int curPageIndex;
 
-    const string leveledSp = "career";
-    const string levelSp = "careerspecial";
-    const string unLevelSp = "careergery";
+    const string unlockedSp = "career";
+    const string currentSp = "careerspecial";
+    const string lockedSp = "careergery";
 
     Transform stages;
     UIAnchor anchor;
@@ -146,10 +146,10 @@ public class CareerPage : TTUIPage
                 stageInfo.weather = stageInfo.go.transform.FindChild("career_tianqi_bg").GetComponent<UISprite>();
                 stageInfo.level = stageInfo.go.transform.FindChild("career_txt").GetComponent<UILabel>();
 
-                for (int stars = 0; stars < stageInfo.stars.Length; stars++)
+                for (int starIndex = 0; starIndex < stageInfo.stars.Length; starIndex++)
                 {
-                    string starBgName = string.Format("career_star_bg{0}", stars + 1);
-                    stageInfo.stars[stars] = stageInfo.go.transform.FindChild(starBgName).GetComponent<UISprite>();
+                    string starBgName = string.Format("career_star_bg{0}", starIndex + 1);
+                    stageInfo.stars[starIndex] = stageInfo.go.transform.FindChild(starBgName).GetComponent<UISprite>();
                 }
 
                 stageInfos.Add(stageInfo);
@@ -168,17 +168,17 @@ public class CareerPage : TTUIPage
             if (i <= TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevelMax)
             {
                 UIEventListener.Get(stageInfos[i].go).onClick = ButtonOnClick;
-                stageInfos[i].state.spriteName = leveledSp;
+                stageInfos[i].state.spriteName = unlockedSp;
             }
             else
             {
-                stageInfos[i].state.spriteName = unLevelSp;
+                stageInfos[i].state.spriteName = lockedSp;
             }
 
             // Set after the lock sprite, so the current stage's highlight overrides it.
             if (i == TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevel)
             {
-                stageInfos[i].state.spriteName = levelSp;
+                stageInfos[i].state.spriteName = currentSp;
             }
 
             stageInfos[i].level.text = string.Format("level.{0}", i + 1);
@@ -204,14 +204,14 @@ public class CareerPage : TTUIPage
 
     void ButtonOnClick(GameObject go)
     {
-        int level = 0;
+        int slot = 0;
 
         // A name like "career_4" gives slot 4 within the page. On page 1 that is mission 1 * 9 + 4
         // = 13.
         string[] strs = go.name.Split('_');
-        level = Mathf.CeilToInt(float.Parse(strs[1]));
+        slot = Mathf.CeilToInt(float.Parse(strs[1]));
 
-        TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevel = curPageIndex * 9 + level;
+        TUGlobalSingleton<GameGlobalData>.Singleton.userMissionLevel = curPageIndex * 9 + slot;
 
         StageBtnCallback();
     }

@@ -120,7 +120,7 @@ public class ColorPage : TTUIPage
         if (curMotoIndex != TUGlobalSingleton<GameGlobalData>.Singleton.userMotoIndex)
         {
             InitPaintMaterals(TUSingleton<GarageControllor>.Singleton.curMotor);
-            FreshArrowButton();
+            FreshSelectedColor();
             FreshColor();
             commonDownPage = TUSingleton<UICommon>.Singleton.ShowCommonDownPage();
             commonDownPage.FreshTip(2);
@@ -147,7 +147,7 @@ public class ColorPage : TTUIPage
         });
     }
 
-    void FreshArrowButton()
+    void FreshSelectedColor()
     {
         if (selectColor != null)
         {

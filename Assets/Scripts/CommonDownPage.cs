@@ -156,13 +156,13 @@ public class CommonDownPage : TTUIPage
     }
 
     /// <summary>
-    /// b true means the button is clickable, shown on the "white" sprite with grey text and its
-    /// badge on; false greys it out on "downdigrey", white text, badge off. Callers override the
-    /// badge afterwards.
+    /// isEnabled true means the button is clickable, shown on the "white" sprite with grey text
+    /// and its badge on; false greys it out on "downdigrey", white text, badge off. Callers
+    /// override the badge afterwards.
     /// </summary>
-    private void FreshButton(bool b, UIButton btn, UISprite sp, UISprite tip, UILabel txt)
+    private void FreshButton(bool isEnabled, UIButton btn, UISprite sp, UISprite tip, UILabel txt)
     {
-        if (b)
+        if (isEnabled)
         {
             btn.enabled = true;
             sp.spriteName = "white";
@@ -185,8 +185,8 @@ public class CommonDownPage : TTUIPage
     public void HideUpgradeColorNextButton()
     {
         //激活Upgrade Color Next三个按钮
-        bool b = TUSingleton<MotorParse>.Singleton.curMotor.got;
-        if (b)
+        bool isOwned = TUSingleton<MotorParse>.Singleton.curMotor.got;
+        if (isOwned)
         {
             FreshButton(false, garageBtn, garageBtnSp, garageTip, garageText);
             FreshButton(true, upgradeBtn, upgradeBtnSp, upgradeTip, upgradeText);
@@ -207,6 +207,6 @@ public class CommonDownPage : TTUIPage
             colorTip.enabled = false;
         }
         // Set after both branches so next is enabled exactly when the bike is owned.
-        nextBtn.enabled = b;
+        nextBtn.enabled = isOwned;
     }
 }

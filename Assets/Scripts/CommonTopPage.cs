@@ -86,15 +86,15 @@ public class CommonTopPage : TTUIPage
     }
 
     /// <summary>
-    /// When b is true, back is shown and settings hidden; false does the reverse. The more-games
-    /// button ends hidden either way because HideMoregame runs last.
+    /// When showBack is true, back is shown and settings hidden; false does the reverse. The
+    /// more-games button ends hidden either way because HideMoregame runs last.
     /// </summary>
-    public void HideSetBackMoreGameBtn(bool b)
+    public void HideSetBackMoreGameBtn(bool showBack)
     {
-        backTsf.gameObject.SetActiveRecursively(b);
-        setBtn.gameObject.SetActiveRecursively(!b);
+        backTsf.gameObject.SetActiveRecursively(showBack);
+        setBtn.gameObject.SetActiveRecursively(!showBack);
 
-        moreGameBtn.gameObject.SetActiveRecursively(!b);
+        moreGameBtn.gameObject.SetActiveRecursively(!showBack);
         HideMoregame();
     }
 

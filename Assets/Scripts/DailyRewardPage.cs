@@ -80,14 +80,14 @@ public class DailyRewardPage : TTUIPage
         rewardInfos = new RewardInfo[7];
         for (int i = 0; i < rewardInfos.Length; i++)
         {
-            var tmp = rewardsTsf.FindChild(string.Format("meiridenglu_day{0}", i + 1));
+            var dayTsf = rewardsTsf.FindChild(string.Format("meiridenglu_day{0}", i + 1));
             rewardInfos[i] = new RewardInfo();
-            rewardInfos[i].btn = tmp.gameObject.AddButton();
-            rewardInfos[i].stateBg = tmp.FindChild("meiridenglu_bg").GetComponent<UISprite>();
-            rewardInfos[i].stateOk = tmp.FindChild("meiridenglu_ok_bg").gameObject;
-            rewardInfos[i].icon = tmp.FindChild("meiridenglu_cash_icon").GetComponent<UISprite>();
-            rewardInfos[i].day = tmp.FindChild("meiridenglu_day").GetComponent<UILabel>();
-            rewardInfos[i].num = tmp.FindChild("meiridenglu_number_bg/meiridenglu_number").GetComponent<UILabel>();
+            rewardInfos[i].btn = dayTsf.gameObject.AddButton();
+            rewardInfos[i].stateBg = dayTsf.FindChild("meiridenglu_bg").GetComponent<UISprite>();
+            rewardInfos[i].stateOk = dayTsf.FindChild("meiridenglu_ok_bg").gameObject;
+            rewardInfos[i].icon = dayTsf.FindChild("meiridenglu_cash_icon").GetComponent<UISprite>();
+            rewardInfos[i].day = dayTsf.FindChild("meiridenglu_day").GetComponent<UILabel>();
+            rewardInfos[i].num = dayTsf.FindChild("meiridenglu_number_bg/meiridenglu_number").GetComponent<UILabel>();
             // Every tile claims the day that is currently claimable, not the day tapped.
             EventDelegate.Set(rewardInfos[i].btn.onClick, () =>
             {

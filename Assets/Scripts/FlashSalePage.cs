@@ -42,7 +42,7 @@ public class FlashSalePage : TTUIPage
     /// <summary>
     /// Last offer index drawn by this page; -1 forces a redraw on the first Update after Active.
     /// </summary>
-    int index = -1;
+    int shownFlashSaleIndex = -1;
 
     public override void Awake()
     {
@@ -104,11 +104,11 @@ public class FlashSalePage : TTUIPage
 
         // The offer can roll over while the page is open (the timer's OnComplete calls Check), so
         // the slots are redrawn whenever the index changes.
-        if (index != curFlashSaleIndex)
+        if (shownFlashSaleIndex != curFlashSaleIndex)
         {
             FreshRewards();
 
-            index = curFlashSaleIndex;
+            shownFlashSaleIndex = curFlashSaleIndex;
         }
     }
     #endregion
@@ -215,7 +215,7 @@ public class FlashSalePage : TTUIPage
 
     static int curFlashSaleIndex = 0;
 
-    const int FlashSaleIndex = 12;
+    public const int FlashSaleIndex = 12;
 
     /// <summary>
     /// Finds the offer that is live now. One-shot offers run back to back from time zero, then
@@ -318,13 +318,13 @@ public class FlashSalePage : TTUIPage
     }
 
     /// <summary>
-    /// Returns whether the window ending at sd still covers nowMMS. When it does, starts a
-    /// one-second timer that rewrites every registered label, and calls Check again when the timer
-    /// runs out to move on to the next offer.
+    /// Returns whether the window ending at endOffsetMs still covers nowMMS. When it does, starts
+    /// a one-second timer that rewrites every registered label, and calls Check again when the
+    /// timer runs out to move on to the next offer.
     /// </summary>
-    static bool FreshCountDown(double sd, double nowMMS)
+    static bool FreshCountDown(double endOffsetMs, double nowMMS)
     {
-        bool res = FlashSaleProvider.FlashSaleCountDown(sd, nowMMS, (second) =>
+        bool res = FlashSaleProvider.FlashSaleCountDown(endOffsetMs, nowMMS, (second) =>
         {
             TUSingleton<SmartTimer>.Singleton.SubscribePool(SmartTimer.TimerName.FlashSale, second, false, TimeEventType.IngoreTimeScale).SetIntervalTime(1f, null).OnUpdate((e) =>
             {
@@ -441,10 +441,10 @@ public class FlashSalePage : TTUIPage
             }
             else
             {
-                int mids = Mathf.CeilToInt(float.Parse(goods[i]));
-                TUSingleton<MotorParse>.Singleton.SaveMotoGoData(mids);
+                int motoIndex = Mathf.CeilToInt(float.Parse(goods[i]));
+                TUSingleton<MotorParse>.Singleton.SaveMotoGoData(motoIndex);
 
-                Debugger.Log(string.Format("Flash Sale Purchase callback moto: {0}", mids));
+                Debugger.Log(string.Format("Flash Sale Purchase callback moto: {0}", motoIndex));
             }
         }
 

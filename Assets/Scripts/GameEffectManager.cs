@@ -34,7 +34,7 @@ public class GameEffectManager : TUSingleton<GameEffectManager> {
 		StartCoroutine(DestroyEffectDelay(effect, destroyTime));
 	}
 
-	public void PlayLocalRotationEffect (EffectType type, Transform p, Vector3 localPos, Vector3 qua, bool isLoop = false, float destroyTime = 5.0f)
+	public void PlayLocalRotationEffect (EffectType type, Transform p, Vector3 localPos, Vector3 eulerAngles, bool isLoop = false, float destroyTime = 5.0f)
 	{
         GameObject effect = ObjectPoolProvider.Instance.CreateEx(string.Format("Particles/{0}", type.ToString()));
 		if(!effect){
@@ -42,7 +42,7 @@ public class GameEffectManager : TUSingleton<GameEffectManager> {
 		}
 		effect.transform.parent = p;
 		effect.transform.localPosition = localPos;
-		effect.transform.rotation = Quaternion.Euler (qua);
+		effect.transform.rotation = Quaternion.Euler (eulerAngles);
 		effect.transform.localScale = Vector3.one;
 
 		PlayEffect (effect, isLoop);
@@ -64,7 +64,7 @@ public class GameEffectManager : TUSingleton<GameEffectManager> {
 		StartCoroutine(DestroyEffectDelay(effect, destroyTime));
 	}
 
-	public void PlayWorldRotaionEffect (EffectType type, Vector3 pos, Vector3 qua, bool isLoop = false, float destroyTime = 5.0f)
+	public void PlayWorldRotaionEffect (EffectType type, Vector3 pos, Vector3 eulerAngles, bool isLoop = false, float destroyTime = 5.0f)
 	{
 
         GameObject effect = ObjectPoolProvider.Instance.CreateEx(string.Format("Particles/{0}", type.ToString()));
@@ -74,7 +74,7 @@ public class GameEffectManager : TUSingleton<GameEffectManager> {
 		// The effect is detached so that pos is a world position.
 		effect.transform.parent = null;
 		effect.transform.position = pos;
-		effect.transform.rotation = Quaternion.Euler (qua);
+		effect.transform.rotation = Quaternion.Euler (eulerAngles);
 		effect.transform.localScale = Vector3.one;
 
 		PlayEffect (effect, isLoop);

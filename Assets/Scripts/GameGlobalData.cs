@@ -5,7 +5,7 @@ public class GameGlobalData : TUGlobalSingleton<GameGlobalData>
 {
 	#region Members
 
-	public const string pageName = "com.alsania.motorider";
+	public const string packageName = "com.alsania.motorider";
 
 	/// <summary>
 	/// Death speed and high speed share the same threshold of 80.

@@ -233,13 +233,13 @@ public class GameSceneManager : TUGlobalSingleton<GameSceneManager>
         if (loadedfunc != null)
             loadedfunc();
             
-        Handle();
+        FinishLoading();
     }
 
     /// <summary>
     /// Resets the counters to their idle values so the next Enter starts from 0 progress.
     /// </summary>
-    void Handle()
+    void FinishLoading()
     {
         isLoading = false;
         operation = null;

@@ -24,9 +24,9 @@ public class GarageControllor : TUSingleton<GarageControllor>
     private AudioSource bg_ingame;
 
     private Vector3 camLocPos;
-    private Vector3 camPP;
+    private Vector3 camParentPos;
     private Vector3 camLocAngles;
-    private Vector3 camPA;
+    private Vector3 camParentAngles;
     
 
     private TextMesh ownMotoNum;
@@ -239,13 +239,13 @@ public class GarageControllor : TUSingleton<GarageControllor>
             return;
         // Each flare gets a manager. The rear lamp "chedeng_hou" is inverted, so it lights when
         // the front lamps fade.
-        LensFlare[] ls = curMotor.GetComponentsInChildren<LensFlare>();
-        for (int i = 0; i < ls.Length; i++)
+        LensFlare[] flares = curMotor.GetComponentsInChildren<LensFlare>();
+        for (int i = 0; i < flares.Length; i++)
         {
-            LensFlareManager ss = MonoUtility.AddComponent<LensFlareManager>(ls[i].gameObject);
-            if (ls[i].gameObject.name.Equals("chedeng_hou"))
+            LensFlareManager flareManager = MonoUtility.AddComponent<LensFlareManager>(flares[i].gameObject);
+            if (flares[i].gameObject.name.Equals("chedeng_hou"))
             {
-                ss.isReserve = true;
+                flareManager.isReversed = true;
             }
         }
         ColorPage.InitPaintMaterals(curMotor);
@@ -260,8 +260,8 @@ public class GarageControllor : TUSingleton<GarageControllor>
         tbOribit = GameObject.Find("GarageCamera").GetComponent<TBOrbit>();
 
         camLocPos = Camera.main.transform.localPosition;
-        camPP = Camera.main.transform.parent.position;
-        camPA = Camera.main.transform.parent.eulerAngles;
+        camParentPos = Camera.main.transform.parent.position;
+        camParentAngles = Camera.main.transform.parent.eulerAngles;
         camLocAngles = Camera.main.transform.localEulerAngles;
 
 
@@ -395,8 +395,8 @@ public class GarageControllor : TUSingleton<GarageControllor>
             toLoc = camLocPos + (0.8f * Vector3.left + 0.3f * Vector3.up);
         }
         // The parent is reset to its saved pose at once. Only the local move is tweened.
-        Camera.main.transform.parent.position = camPP;
-        Camera.main.transform.parent.rotation = Quaternion.Euler(camPA);
+        Camera.main.transform.parent.position = camParentPos;
+        Camera.main.transform.parent.rotation = Quaternion.Euler(camParentAngles);
         Camera.main.transform.DOLocalMove(toLoc, dur)
                  .SetEase(easeType);
         if (tbOribit)
@@ -405,7 +405,7 @@ public class GarageControllor : TUSingleton<GarageControllor>
             //自动旋转关闭需要一定延时
             if (isAutoRotate)
             {
-                tbOribit.Reset(camPA);
+                tbOribit.Reset(camParentAngles);
                 Camera.main.transform.localRotation = Quaternion.Euler(camLocAngles);
             }
             else

@@ -113,7 +113,7 @@ public class GaragePage : TTUIPage
     #endregion
 
     #region TTUIPage公有方法
-    private void IsMotoGot()
+    private void FreshBuyButton()
     {
         commonDownPage.HideUpgradeColorNextButton();
 
@@ -224,7 +224,7 @@ public class GaragePage : TTUIPage
 
                             commonTopPage.FreshMoney();
 
-                            BuyMoto(TUGlobalSingleton<GameGlobalData>.Singleton.userMotoIndex);
+                            LogBikeBought(TUGlobalSingleton<GameGlobalData>.Singleton.userMotoIndex);
                         }
                         else
                         {
@@ -249,7 +249,7 @@ public class GaragePage : TTUIPage
 
                             // Analytics are logged against the bike that is now selected, which is
                             // the one just bought.
-                            BuyMoto(TUGlobalSingleton<GameGlobalData>.Singleton.userMotoIndex);
+                            LogBikeBought(TUGlobalSingleton<GameGlobalData>.Singleton.userMotoIndex);
                         }
                         else
                         {
@@ -267,7 +267,7 @@ public class GaragePage : TTUIPage
     /// Sends a per-bike analytics event for indices 1 to 7; other indices, including 0, send
     /// nothing.
     /// </summary>
-    void BuyMoto(int index)
+    void LogBikeBought(int index)
     {
         if (index == 1)
         {
@@ -319,7 +319,7 @@ public class GaragePage : TTUIPage
 
     void FreshMotoInfo()
     {
-        IsMotoGot();
+        FreshBuyButton();
 
         FreshBikeInfo();
         FreshBuyInfo();

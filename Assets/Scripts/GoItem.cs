@@ -9,11 +9,11 @@ public class GoItem:MonoBehaviour
 
     private AbsRecycle<GameObjectRecycle.GoRecycleItem> mAbsRecycle;
 
-    public void Init(string path, GameObjectRecycle.GoRecycleItem gri, AbsRecycle<GameObjectRecycle.GoRecycleItem> ryc)
+    public void Init(string path, GameObjectRecycle.GoRecycleItem recycleItem, AbsRecycle<GameObjectRecycle.GoRecycleItem> recycle)
     {
         mPath = path;
-        mGoRecycleItem = gri;
-        mAbsRecycle = ryc;
+        mGoRecycleItem = recycleItem;
+        mAbsRecycle = recycle;
     }
 
     void OnDestroy()

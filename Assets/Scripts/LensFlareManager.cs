@@ -7,7 +7,7 @@ using UnityEngine;
 public class LensFlareManager : MonoBehaviour {
 
     public Camera camera;
-    public bool isReserve;
+    public bool isReversed;
 
     public float r1 = 60;
     public float r2 = 90;
@@ -23,10 +23,10 @@ public class LensFlareManager : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         float curAngle = camera.transform.eulerAngles.y;
-        // isReserve swaps full and off, and turns the ramps round with them.
+        // isReversed swaps full and off, and turns the ramps round with them.
         if (curAngle < r1 || curAngle > r4)
         {
-            if (!isReserve)
+            if (!isReversed)
             {
                 gameObject.GetComponent<LensFlare>().brightness = 0;
             }
@@ -39,15 +39,15 @@ public class LensFlareManager : MonoBehaviour {
         if (curAngle < r2)
         {
             // At 75 degrees this gives lightV * 15 / 30 = 0.5 * lightV.
-            gameObject.GetComponent<LensFlare>().brightness = lightV * (isReserve ? r2 - curAngle : curAngle - r1) / (r2 - r1);
+            gameObject.GetComponent<LensFlare>().brightness = lightV * (isReversed ? r2 - curAngle : curAngle - r1) / (r2 - r1);
             return;
         }
         if (curAngle > r3)
         {
-            gameObject.GetComponent<LensFlare>().brightness = lightV * (isReserve ? curAngle - r3 : r4 - curAngle) / (r4 - r3);
+            gameObject.GetComponent<LensFlare>().brightness = lightV * (isReversed ? curAngle - r3 : r4 - curAngle) / (r4 - r3);
             return;
         }
-        if (!isReserve)
+        if (!isReversed)
         {
             gameObject.GetComponent<LensFlare>().brightness = lightV;
         }

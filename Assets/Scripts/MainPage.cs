@@ -42,7 +42,7 @@ public class MainPage : TTUIPage
         base.UpdateStart();
         // The play button is enabled only while the selected motor is owned. userMotoIndex must
         // stay within motorInfo.
-        IsMotoGot();
+        FreshPlayButton();
     }
     private bool CheckNet()
     {
@@ -215,7 +215,7 @@ public class MainPage : TTUIPage
             ShowPage<ModePage>();
         });
     }
-    void IsMotoGot()
+    void FreshPlayButton()
     {
         bool motoGot = TUSingleton<MotorParse>.Singleton.motorInfo[TUGlobalSingleton<GameGlobalData>.Singleton.userMotoIndex].got;
         playBtn.enabled = motoGot;
@@ -303,10 +303,10 @@ public class MainPage : TTUIPage
     {
         TUSingleton<AudioManager>.Singleton.PlaySound(TTUIRoot.Instance.audio, "fx_button", false, 1f, 1f);
         // Same search upward, bounded by the motor count. From the last slot nothing changes.
-        int motoNub = TUSingleton<MotorParse>.Singleton.motorInfo.Count;
+        int motoCount = TUSingleton<MotorParse>.Singleton.motorInfo.Count;
         int index = TUGlobalSingleton<GameGlobalData>.Singleton.userMotoIndex + 1;
         bool can = false;
-        for (int i = index; i < motoNub; ++i)
+        for (int i = index; i < motoCount; ++i)
         {
             if (TUSingleton<MotorParse>.Singleton.motorInfo[i].got)
             {

@@ -31,29 +31,29 @@ public class MaskTransfer : TUSingleton<MaskTransfer> {
 		public float durtion = 1f;
 		public float outTime = 0.5f;
 		public float delayTime;
-		public float intTime = 0.5f;
+		public float inTime = 0.5f;
 		public MaskType type;
-		public Action dele;
-		public Action dele1;
+		public Action onOutFinished;
+		public Action onInFinished;
 		public Transfer(float d, MaskType t, Action ac, Action ac1) {
 			durtion = d;
 			type = t;
-			dele = ac;
-			dele1 = ac1;
+			onOutFinished = ac;
+			onInFinished = ac1;
 			// With durtion 2: out 0.8, delay 1.2, in 0.8.
 			if (t == MaskType.Once4_2_4) {
 				outTime = durtion * 0.4f;
 				delayTime = durtion * 0.6f;
-				intTime = durtion * 0.4f;
+				inTime = durtion * 0.4f;
 			} else if (t == MaskType.Once9_1) {
 				// With durtion 2: out 1.8, in 0.2.
 				outTime = durtion * 0.9f;
 				delayTime = 0.9f;
-				intTime = durtion * 0.1f;
+				inTime = durtion * 0.1f;
 			} else {
 				outTime = durtion * 0.5f;
 				delayTime = 0.5f;
-				intTime = durtion * 0.5f;
+				inTime = durtion * 0.5f;
 			}
 		}
 	}

@@ -144,9 +144,9 @@ public class MissionInfoManager : TUSingleton<MissionInfoManager>
 		string[] missionInfos = missionStr.Split(',');
 		for (int i = 0; i < missionInfos.Length; i++)
 		{
-			string[] onVehicleStrs = missionInfos[i].Split('/');
+			string[] sectionParts = missionInfos[i].Split('/');
 
-			string mapStr = onVehicleStrs[0];
+			string mapStr = sectionParts[0];
 			// The map name is the part before the first underscore, e.g. "Map100_0" gives
 			// "Map100".
 			string name = mapStr.Split('_')[0];
@@ -155,22 +155,22 @@ public class MissionInfoManager : TUSingleton<MissionInfoManager>
 			// the pool straight away.
 			GameObject go = SingletonScript<ObjectPoolProvider>.Instance.CreateEx(string.Format("Mission/{0}", mapStr), mapTemplateDatas);
 
-			var tmpPCTD = go.GetComponent<PrefabCarsTemplateData>();
+			var carsTemplateData = go.GetComponent<PrefabCarsTemplateData>();
 			SingletonScript<ObjectPoolProvider>.Instance.DestroyEx(go);
 
 			MissionInfo missionInfo = new MissionInfo();
 			missionInfo.mapInfo.name = name;
 
-			for (int j = 0; j < tmpPCTD.obstacleCarInfo.Count; j++)
+			for (int j = 0; j < carsTemplateData.obstacleCarInfo.Count; j++)
 			{
-				var info = tmpPCTD.obstacleCarInfo[j];
+				var info = carsTemplateData.obstacleCarInfo[j];
 				ObstacleCarInfo obstacleCar = new ObstacleCarInfo(info.name, info.localPos, info.localRotate);
 				// Target data comes from an optional "/index_distance_time" suffix; only the car
 				// whose parsed index matches gets it. Non-matching cars keep the defaults false
 				// and 0.
-				if (onVehicleStrs.Length == 2)
+				if (sectionParts.Length == 2)
 				{
-					string[] strTarget = onVehicleStrs[1].Split('_');
+					string[] strTarget = sectionParts[1].Split('_');
 					if (obstacleCar.index == int.Parse(strTarget[0]))
 					{
 						obstacleCar.isTargetcCar = true;
@@ -339,15 +339,15 @@ public class MissionInfoManager : TUSingleton<MissionInfoManager>
 		{
 			// Sections repeat in a loop: curMapIndex wraps around the mission list, so with 4
 			// sections the fifth build reuses section 0.
-			int num = 0;
+			int mapIndex = 0;
 			if (missionInfoList.Count > 0)
 			{
-				num = curMapIndex % missionInfoList.Count;
+				mapIndex = curMapIndex % missionInfoList.Count;
 			}
 
-			if (num < missionInfoList.Count)
+			if (mapIndex < missionInfoList.Count)
 			{
-				CreateMaps(num);
+				CreateMaps(mapIndex);
 				// Cars go after the section, since CreateOneCar places them relative to the last
 				// entry in mapItems.
 				CreateCars();
@@ -360,15 +360,15 @@ public class MissionInfoManager : TUSingleton<MissionInfoManager>
 	{
 		for (int i = 0; i < count; i++)
 		{
-			int num = 0;
+			int mapIndex = 0;
 			if (missionInfoList.Count > 0)
 			{
-				num = curMapIndex % missionInfoList.Count;
+				mapIndex = curMapIndex % missionInfoList.Count;
 			}
 
-			if (num < missionInfoList.Count)
+			if (mapIndex < missionInfoList.Count)
 			{
-				CreateMaps(num);
+				CreateMaps(mapIndex);
 				CreateCars();
 				curMapIndex++;
 			}
@@ -422,11 +422,11 @@ public class MissionInfoManager : TUSingleton<MissionInfoManager>
 		go.transform.localScale = Vector3.one;
 
 		//灯光
-		PrefabLightmapData tmpPLD = go.GetComponent<PrefabLightmapData>();
+		PrefabLightmapData lightmapData = go.GetComponent<PrefabLightmapData>();
 		int tmpLightmapIndex = 0;
-		if (tmpPLD != null)
+		if (lightmapData != null)
 		{
-			tmpLightmapIndex = tmpPLD.lightmapIndex;
+			tmpLightmapIndex = lightmapData.lightmapIndex;
 			bool isNew = true;
 			// A lightmap set is added only the first time its index is in use among the live
 			// sections.
@@ -440,7 +440,7 @@ public class MissionInfoManager : TUSingleton<MissionInfoManager>
 
 			if (isNew)
 			{
-				tmpPLD.Add();
+				lightmapData.Add();
 			}
 		}
 		mapItems.Add(new MapData(go, tmpLightmapIndex));
@@ -465,10 +465,10 @@ public class MissionInfoManager : TUSingleton<MissionInfoManager>
 			}
 		}
 
-		PrefabLightmapData tmpPLD = go.GetComponent<PrefabLightmapData>();
-		if (tmpPLD != null)
+		PrefabLightmapData lightmapData = go.GetComponent<PrefabLightmapData>();
+		if (lightmapData != null)
 		{
-			tmpPLD.Delete();
+			lightmapData.Delete();
 		}
 	}
 

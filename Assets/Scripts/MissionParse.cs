@@ -715,21 +715,21 @@ public class MissionParse:TUSingleton<MissionParse>
 		// With zero stars, or in a mode not matched below, the result is a fresh BonusData with
 		// num 0 and an empty currency, never null.
 		BonusData temp = new BonusData();
-		int tag = GetMissionStarLevelByScore(score);
-		if(tag > 0)
+		int starLevel = GetMissionStarLevelByScore(score);
+		if(starLevel > 0)
 		{
 			if(GameGlobalData.Singleton.gameMode.Equals("POLICE CHASE"))
 			{
-				// The bonus array is filled star3 first, so stars map to index 3-tag: 3 stars
-				// gives index 0 and 1 star gives index 2. Tag is at most 3 here because the
-				// condition array always has three entries.
-				temp = mPoliceMissionParseInfo[0].bonus[3-tag];
+				// The bonus array is filled star3 first, so stars map to index 3-starLevel: 3
+				// stars gives index 0 and 1 star gives index 2. The star level is at most 3 here
+				// because the condition array always has three entries.
+				temp = mPoliceMissionParseInfo[0].bonus[3-starLevel];
 			}else if(GameGlobalData.Singleton.gameMode.Equals("ENDLESS"))
 			{
-				temp = mEndlessMissionParseInfo[0].bonus[3-tag];
+				temp = mEndlessMissionParseInfo[0].bonus[3-starLevel];
 			}else if(GameGlobalData.Singleton.gameMode.Equals("TIME TRAIL"))
 			{
-				temp = mTimetrialMissionParseInfo[0].bonus[3-tag];
+				temp = mTimetrialMissionParseInfo[0].bonus[3-starLevel];
 			}
 		}
 		return temp;

@@ -27,7 +27,7 @@ public class ModeDailogPage : TTUIPage
 
     private bool isFree = false;
 
-    private string spendIconName = string.Empty;
+    private string spendCurrency = string.Empty;
     /// <summary>
     /// Used until FreshFreeStartButton reads the price table.
     /// </summary>
@@ -157,9 +157,9 @@ public class ModeDailogPage : TTUIPage
             {
                 //spend
                 var isSpended = false;
-                // spendIconName comes from the price table in FreshFreeStartButton. If it is
+                // spendCurrency comes from the price table in FreshFreeStartButton. If it is
                 // neither gold nor cash, nothing is spent and the game does not start.
-                if (spendIconName.Equals("gold"))
+                if (spendCurrency.Equals("gold"))
                 {
                     if (TUGlobalSingleton<GameGlobalData>.Singleton.userCoin >= spendPrice)
                     {
@@ -173,7 +173,7 @@ public class ModeDailogPage : TTUIPage
                         TUSingleton<UICommon>.Singleton.ShowShopPage(false);
                     }
                 }
-                else if (spendIconName.Equals("cash"))
+                else if (spendCurrency.Equals("cash"))
                 {
                     if (TUGlobalSingleton<GameGlobalData>.Singleton.userCash >= spendPrice)
                     {
@@ -245,7 +245,7 @@ public class ModeDailogPage : TTUIPage
             spendText.enabled = true;
             spendFreeText.enabled = false;
             var price = TUSingleton<MissionParse>.Singleton.GetEntrancePrice();
-            spendIconName = price.currency;
+            spendCurrency = price.currency;
 
             if (TUGlobalSingleton<GameGlobalData>.Singleton.gameMode.Equals("POLICE CHASE"))
             {
@@ -274,11 +274,11 @@ public class ModeDailogPage : TTUIPage
                         spendPrice = price.num[GameContext.Instance.time_trial_playtimes];
             }
 
-            if (spendIconName.Equals("gold"))
+            if (spendCurrency.Equals("gold"))
             {
                 spendIcon.spriteName = "icon_gold";
             }
-            else if (spendIconName.Equals("cash"))
+            else if (spendCurrency.Equals("cash"))
             {
                 spendIcon.spriteName = "icon_cash";
             }
@@ -295,7 +295,7 @@ public class ModeDailogPage : TTUIPage
     /// GetFreeTime is in hours: 2 hours gives 7200 s, and a last play 3000 s ago leaves 4200 s. The
     /// stored dates must parse as numbers. An unknown mode counts from time 0.
     /// </summary>
-    private static double FreshCheck(string mode)
+    private static double FreeTimeLeft(string mode)
     {
         double modeLimit = TUSingleton<MissionParse>.Singleton.GetFreeTime(mode) * 60 * 60;
         double lastPlaydDate = 0;
@@ -319,12 +319,12 @@ public class ModeDailogPage : TTUIPage
     public static bool IsFree(string mode)
     {
         // Exactly 0 seconds left is not yet free.
-        return FreshCheck(mode) < 0;
+        return FreeTimeLeft(mode) < 0;
     }
 
     private void FreshNextFree()
     {
-        var surplusTime = FreshCheck(TUGlobalSingleton<GameGlobalData>.Singleton.gameMode);
+        var surplusTime = FreeTimeLeft(TUGlobalSingleton<GameGlobalData>.Singleton.gameMode);
         isFree = surplusTime < 0;
         if (isFree)
         {

@@ -576,11 +576,11 @@ public class Motor : Vehicle
 		if (AndroidManager.Instance.IsLowPhone())
 			return;
 
-		bool nitrogenInkate = false;
+		bool isNitrogenActive = false;
 		if (isNitrogenFull && isNitrogen)
 		{
 			nitrogenSpeed = Mathf.Lerp(nitrogenSpeed, NITROGEN_SPEED_MAX, Time.deltaTime);
-			nitrogenInkate = true;
+			isNitrogenActive = true;
 		}
 		else
 		{
@@ -598,7 +598,7 @@ public class Motor : Vehicle
 			}
 		}
 
-        TUSingleton<TimeOfDayControllor>.Singleton.SpeedLine(nitrogenInkate, speed.magnitude / speedMax);
+        TUSingleton<TimeOfDayControllor>.Singleton.SpeedLine(isNitrogenActive, speed.magnitude / speedMax);
 		ingamePage.NitrogenShow(nitrogenGrandTotalMileage / NITROGEN_MAX);
 	}
 	

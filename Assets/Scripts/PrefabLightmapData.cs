@@ -32,15 +32,15 @@ public class PrefabLightmapData : MonoBehaviour
     public void SaveLightmap()
     {
         Renderer[] allRenderers = this.GetComponentsInChildren<Renderer>(true);
-        int disabledNum = 0;
+        int enabledNum = 0;
         for (int i = 0; i < allRenderers.Length; i++)
         {
             if (allRenderers[i].enabled && allRenderers[i].gameObject.layer != UNCOMBINE_LAYER)
             {
-                disabledNum++;
+                enabledNum++;
             }
         }
-        rendererList = new RendererInfo[disabledNum];
+        rendererList = new RendererInfo[enabledNum];
         int index = 0;
         for (int i = 0; i < allRenderers.Length; i++)
         {

@@ -119,8 +119,8 @@ public class QuestListener : TUGlobalSingleton<QuestListener>
                 // variable.
                 int index = i;
                 string s = strs[index];
-                string[] strs1 = s.Split('_');
-                int questIndex = int.Parse(strs1[0]);
+                string[] fields = s.Split('_');
+                int questIndex = int.Parse(fields[0]);
                 // The first field of each entry indexes questInfo; that row's condition text
                 // becomes the watched expression.
                 listeners[index] = GameContextBoolExpression.Get(questInfo[questIndex].condition.Trim());
@@ -129,11 +129,11 @@ public class QuestListener : TUGlobalSingleton<QuestListener>
                 {
                     // Re-reads quest_state on every fire so a quest already marked completed is
                     // not reported twice.
-                    string[] strs11 = GameContext.Instance.quest_state.Split(',');
-                    string[] strs12 = strs11[index].Split('_');
+                    string[] entries = GameContext.Instance.quest_state.Split(',');
+                    string[] savedFields = entries[index].Split('_');
                     // bool.Parse accepts the "True"/"False" text that string.Format writes for
                     // bool values.
-                    if (!bool.Parse(strs12[1]))
+                    if (!bool.Parse(savedFields[1]))
                     {
                         QuestTipPage.questname = questInfo[questIndex].name;
                         TTUIPage.ShowPage<QuestTipPage>();
@@ -150,36 +150,36 @@ public class QuestListener : TUGlobalSingleton<QuestListener>
     /// </summary>
     void CompleteSave(int index)
     {
-        string[] strs1 = GameContext.Instance.quest_state.Split(',');
+        string[] entries = GameContext.Instance.quest_state.Split(',');
         string str = string.Empty;
-        for (int i = 0; i < strs1.Length; i++)
+        for (int i = 0; i < entries.Length; i++)
         {
-            string[] data = strs1[i].Split('_');
+            string[] data = entries[i].Split('_');
             // Keeps the comma layout: every entry except the last gets a trailing comma.
-            if (i == strs1.Length - 1)
+            if (i == entries.Length - 1)
             {
                 if (i == index)
                 {
-                    strs1[i] = string.Format("{0}_{1}_{2}", data[0], true, data[2]);
+                    entries[i] = string.Format("{0}_{1}_{2}", data[0], true, data[2]);
                 }
                 else
                 {
-                    strs1[i] = string.Format("{0}_{1}_{2}", data[0], data[1], data[2]);
+                    entries[i] = string.Format("{0}_{1}_{2}", data[0], data[1], data[2]);
                 }
             }
             else
             {
                 if (i == index)
                 {
-                    strs1[i] = string.Format("{0}_{1}_{2},", data[0], true, data[2]);
+                    entries[i] = string.Format("{0}_{1}_{2},", data[0], true, data[2]);
                 }
                 else
                 {
-                    strs1[i] = string.Format("{0}_{1}_{2},", data[0], data[1], data[2]);
+                    entries[i] = string.Format("{0}_{1}_{2},", data[0], data[1], data[2]);
                 }
             }
 
-            str = string.Format("{0}{1}", str, strs1[i]);
+            str = string.Format("{0}{1}", str, entries[i]);
         };
 
         GameContext.Instance.quest_state = str;
@@ -190,35 +190,35 @@ public class QuestListener : TUGlobalSingleton<QuestListener>
     /// </summary>
     public void GotSave(int index)
     {
-        string[] strs1 = GameContext.Instance.quest_state.Split(',');
+        string[] entries = GameContext.Instance.quest_state.Split(',');
         string str = string.Empty;
-        for (int i = 0; i < strs1.Length; i++)
+        for (int i = 0; i < entries.Length; i++)
         {
-            string[] data = strs1[i].Split('_');
-            if (i == strs1.Length - 1)
+            string[] data = entries[i].Split('_');
+            if (i == entries.Length - 1)
             {
                 if (i == index)
                 {
-                    strs1[i] = string.Format("{0}_{1}_{2}", data[0], data[1], true);
+                    entries[i] = string.Format("{0}_{1}_{2}", data[0], data[1], true);
                 }
                 else
                 {
-                    strs1[i] = string.Format("{0}_{1}_{2}", data[0], data[1], data[2]);
+                    entries[i] = string.Format("{0}_{1}_{2}", data[0], data[1], data[2]);
                 }
             }
             else
             {
                 if (i == index)
                 {
-                    strs1[i] = string.Format("{0}_{1}_{2},", data[0], data[1], true);
+                    entries[i] = string.Format("{0}_{1}_{2},", data[0], data[1], true);
                 }
                 else
                 {
-                    strs1[i] = string.Format("{0}_{1}_{2},", data[0], data[1], data[2]);
+                    entries[i] = string.Format("{0}_{1}_{2},", data[0], data[1], data[2]);
                 }
             }
 
-            str = string.Format("{0}{1}", str, strs1[i]);
+            str = string.Format("{0}{1}", str, entries[i]);
         };
 
         GameContext.Instance.quest_state = str;

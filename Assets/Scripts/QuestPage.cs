@@ -114,7 +114,7 @@ public class QuestPage : TTUIPage
             string[] values = questDatas[i].Split('_');
             dailyQuest.datas[i] = new QuestData();
             dailyQuest.datas[i].index = int.Parse(values[0]);
-            dailyQuest.datas[i].state = bool.Parse(values[1]);
+            dailyQuest.datas[i].isCompleted = bool.Parse(values[1]);
             dailyQuest.datas[i].isBonusGot = bool.Parse(values[2]);
             // Both amounts are kept, and Got pays both, although each row displays only one.
             dailyQuest.datas[i].bonusNumCash = questInfo[dailyQuest.datas[i].index].cashprice;
@@ -131,15 +131,15 @@ public class QuestPage : TTUIPage
             if (questInfo[j].coinprice > 0)
             {
                 dailyQuest.items[i].bonusText.text = questInfo[j].coinprice.ToString();
-                dailyQuest.items[i].IsBounusCash(false);
+                dailyQuest.items[i].ShowBonusCash(false);
             }
             else
             {
                 dailyQuest.items[i].bonusText.text = questInfo[j].cashprice.ToString();
-                dailyQuest.items[i].IsBounusCash(true);
+                dailyQuest.items[i].ShowBonusCash(true);
             }
             // An incomplete quest gets a grey, disabled claim button.
-            if (dailyQuest.datas[i].state)
+            if (dailyQuest.datas[i].isCompleted)
             {
                 dailyQuest.items[i].Enable();
             }
@@ -185,9 +185,9 @@ public class QuestPage : TTUIPage
             getBtnText.color = Color.black;
             getBtn.enabled = true;
         }
-        public void IsBounusCash(bool b)
+        public void ShowBonusCash(bool isCash)
         {
-            if (b)
+            if (isCash)
             {
                 bonusSp.spriteName = "icon_buck1";
             }
@@ -226,7 +226,7 @@ public class QuestPage : TTUIPage
     {
         public int index;
         public bool isBonusGot;
-        public bool state;
+        public bool isCompleted;
         public int bonusNumCash;
         public int bonusNumCoin;
     }

@@ -43,8 +43,8 @@ public class SettingPage : TTUIPage
         InitButton(music, "setting_music");
         InitButton(notify, "setting_notify");
 
-        Transform a = transformCached.FindChild("setting_setting");
-        creditsBtn = a.FindChild("setting_ok").gameObject.AddButton();
+        Transform settingTsf = transformCached.FindChild("setting_setting");
+        creditsBtn = settingTsf.FindChild("setting_ok").gameObject.AddButton();
 
         // These strings must match the comparisons in Active. "Lift" is what selects the left
         // steering button when the page opens, and any other value selects the right one.
@@ -135,12 +135,12 @@ public class SettingPage : TTUIPage
     /// </summary>
     void InitButton(ButtonGroup btnGroup, string path)
     {
-        Transform a = transformCached.FindChild("setting_setting");
-        btnGroup.leftText = a.FindChild(string.Format("{0}/setting_choose_bg/setting_txt1", path)).GetComponent<UILabel>();
-        btnGroup.leftMask = a.FindChild(string.Format("{0}/setting_choose_bg/setting_choose_button1", path)).GetComponent<UISprite>();
+        Transform settingTsf = transformCached.FindChild("setting_setting");
+        btnGroup.leftText = settingTsf.FindChild(string.Format("{0}/setting_choose_bg/setting_txt1", path)).GetComponent<UILabel>();
+        btnGroup.leftMask = settingTsf.FindChild(string.Format("{0}/setting_choose_bg/setting_choose_button1", path)).GetComponent<UISprite>();
         btnGroup.left = btnGroup.leftMask.gameObject.AddButton();
-        btnGroup.rightText = a.FindChild(string.Format("{0}/setting_choose_bg/setting_txt2", path)).GetComponent<UILabel>();
-        btnGroup.rightMask = a.FindChild(string.Format("{0}/setting_choose_bg/setting_choose_button2", path)).GetComponent<UISprite>();
+        btnGroup.rightText = settingTsf.FindChild(string.Format("{0}/setting_choose_bg/setting_txt2", path)).GetComponent<UILabel>();
+        btnGroup.rightMask = settingTsf.FindChild(string.Format("{0}/setting_choose_bg/setting_choose_button2", path)).GetComponent<UISprite>();
         btnGroup.right = btnGroup.rightMask.gameObject.AddButton();
     }
 

@@ -58,12 +58,12 @@ public class SettlementPage : TTUIPage
         settlementAudio = gameObjectCached.AddComponent<AudioSource>();
         starAudio = gameObjectCached.AddComponent<AudioSource>();
 
-        Transform b = transformCached.FindChild("jiesuan_down_page");
-        Transform c = transformCached.FindChild("jiesuan_reward");
-        upgradeBtn = b.FindChild("jiesuan_upgrade_button").gameObject.AddButton();
-        replayBtn = b.FindChild("jiesuan_replay_button").gameObject.AddButton();
-        nextMissionBtn = b.FindChild("jiesuan_next_button").gameObject.AddButton();
-        doubleRewardBtn = c.FindChild("jiesuan_double").gameObject.AddButton();
+        Transform downPageTsf = transformCached.FindChild("jiesuan_down_page");
+        Transform rewardTsf = transformCached.FindChild("jiesuan_reward");
+        upgradeBtn = downPageTsf.FindChild("jiesuan_upgrade_button").gameObject.AddButton();
+        replayBtn = downPageTsf.FindChild("jiesuan_replay_button").gameObject.AddButton();
+        nextMissionBtn = downPageTsf.FindChild("jiesuan_next_button").gameObject.AddButton();
+        doubleRewardBtn = rewardTsf.FindChild("jiesuan_double").gameObject.AddButton();
 
 
         EventDelegate.Set(replayBtn.onClick, delegate()

@@ -19,19 +19,20 @@ public class TransferPage : TTUIPage
     }
 
     /// <summary>
-    /// Runs the transfer mask: dele fires when the outgoing tween ends, then after delayTime the
-    /// incoming tween plays and its end closes this page before dele1 and finished run.
+    /// Runs the transfer mask: onOutFinished fires when the outgoing tween ends, then after
+    /// delayTime the incoming tween plays and its end closes this page before onInFinished and
+    /// finished run.
     /// </summary>
     public void Play(MaskTransfer.Transfer info,System.Action finished)
     {
         outTween.duration = info.outTime;
-        inTween.duration = info.intTime;
+        inTween.duration = info.inTime;
         inTween.delay = info.delayTime;
         EventDelegate.Set(outTween.onFinished, () =>
         {
-            if(info.dele != null)
+            if(info.onOutFinished != null)
             {
-                info.dele();
+                info.onOutFinished();
             }
         });
 
@@ -39,9 +40,9 @@ public class TransferPage : TTUIPage
         {
             // The page closes first so the callbacks see the transition already gone.
             TTUIPage.ClosePage(this);
-            if(info.dele1 != null)
+            if(info.onInFinished != null)
             {
-                info.dele1();
+                info.onInFinished();
             }
             if(finished != null)
             {

@@ -7,8 +7,8 @@ public class UIAnchorButton : MonoBehaviour
 	public GameObject targetGo;
 	public UIStretch targetStretch;
 
-	public Vector2 normalAnchor;
-	public Vector2 pressedAnchor;
+	public Vector2 normalSize;
+	public Vector2 pressedSize;
 
 	public Vector2 offset = new Vector2(0.015f, 0.025f);
 
@@ -28,10 +28,10 @@ public class UIAnchorButton : MonoBehaviour
 
         if (targetStretch)
         {
-            normalAnchor = targetStretch.relativeSize;
+            normalSize = targetStretch.relativeSize;
             // Growth on press is a fraction of the size. Normal (0.2, 0.1) with offset (0.015,
             // 0.025) gives (0.203, 0.1025).
-            pressedAnchor = normalAnchor + new Vector2(normalAnchor.x * offset.x, normalAnchor.y * offset.y);
+            pressedSize = normalSize + new Vector2(normalSize.x * offset.x, normalSize.y * offset.y);
 
             // Press handling is wired only when a UIStretch is found.
             UIEventListener.Get(targetGo).onPress += this.OnGoPress;
@@ -49,12 +49,12 @@ public class UIAnchorButton : MonoBehaviour
 
 		if (pressed)
 		{
-			targetStretch.relativeSize = pressedAnchor;
+			targetStretch.relativeSize = pressedSize;
 		}
 		else
 		{
 			// Release restores the size captured at Start, overwriting later changes.
-			targetStretch.relativeSize = normalAnchor;
+			targetStretch.relativeSize = normalSize;
 		}
 	}
 }

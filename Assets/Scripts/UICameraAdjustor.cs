@@ -18,13 +18,13 @@ public class UICameraAdjustor : MonoBehaviour
 
     private void SetCameraSize()
     {
-        float stass = stand_width / stand_height;
-        float ds = device_width / device_height;
-        // Only screens narrower than 480:800 (0.6) are changed. For 720x1600, ds is 0.45 and size
-        // is 0.6/0.45 ≈ 1.33.
-        if (ds < stass)
+        float standardAspect = stand_width / stand_height;
+        float deviceAspect = device_width / device_height;
+        // Only screens narrower than 480:800 (0.6) are changed. For 720x1600, deviceAspect is 0.45
+        // and the size is 0.6/0.45 ≈ 1.33.
+        if (deviceAspect < standardAspect)
         {
-            camera.orthographicSize = stass / ds;
+            camera.orthographicSize = standardAspect / deviceAspect;
 
         }
     }

@@ -105,14 +105,14 @@ public class UserInfoParse : TUSingleton<UserInfoParse>
     /// </summary>
     private void Parse()
     {
-        int temp = 0;
+        int expSum = 0;
         mUserLevel = 1;
         mIsLevelMax = false;
         mModeUnlockIndex = 0;
         for (int i = 0; i < levelUpInfo.Count; i++)
         {
-            temp += levelUpInfo[i].exp;
-            if (TUGlobalSingleton<GameGlobalData>.Singleton.userExp >= temp)
+            expSum += levelUpInfo[i].exp;
+            if (TUGlobalSingleton<GameGlobalData>.Singleton.userExp >= expSum)
             {
                 // Each threshold passed adds one level, so the level can reach levelUpInfo.Count +
                 // 1 at max.
@@ -141,7 +141,7 @@ public class UserInfoParse : TUSingleton<UserInfoParse>
                 {
                     // Subtracts the experience needed for all earlier levels, leaving only the
                     // progress within this level.
-                    mCurrentLevelExp = TUGlobalSingleton<GameGlobalData>.Singleton.userExp - (temp - levelUpInfo[i].exp);
+                    mCurrentLevelExp = TUGlobalSingleton<GameGlobalData>.Singleton.userExp - (expSum - levelUpInfo[i].exp);
                 }
                 mCurrentLevelExpMax = levelUpInfo[i].exp;
                 break;
@@ -171,28 +171,28 @@ public class UserInfoParse : TUSingleton<UserInfoParse>
         mTip = string.Empty;
         Parse();
         // Saves the level before the gain so a level-up can be detected afterwards.
-        int temp = mUserLevel;
+        int oldLevel = mUserLevel;
         TUGlobalSingleton<GameGlobalData>.Singleton.userExp += add;
         Parse();
-        if (temp < mUserLevel)
+        if (oldLevel < mUserLevel)
         {
             mTip = string.Format("YOU HAVE REACHED LEVEL {0}!", mUserLevel);
             
             // Only the row for the level left is read, so a gain spanning several levels notices
             // only the first.
-            int tempIndex = temp - 1;
+            int oldLevelIndex = oldLevel - 1;
 
             // Prompt values above 10 point to a bike, at motorInfo[prompt - 11].
-            if (levelUpInfo[tempIndex].prompt > 10)
+            if (levelUpInfo[oldLevelIndex].prompt > 10)
             {
-                int index = levelUpInfo[tempIndex].prompt - 11;
+                int index = levelUpInfo[oldLevelIndex].prompt - 11;
 
                 string icon = TUSingleton<MotorParse>.Singleton.motorInfo[index].icon;
-                string mname = TUSingleton<MotorParse>.Singleton.motorInfo[index].name;
+                string motoName = TUSingleton<MotorParse>.Singleton.motorInfo[index].name;
                 if (!TUSingleton<MotorParse>.Singleton.motorInfo[index].got)
                 {
                     // The tip uses '#' to separate its parts: text, kind, then icon and name.
-                    mTip = string.Format("{0},BIKE READY FOR SALE!#MOTO#{1}#{2}", mTip, icon, mname);
+                    mTip = string.Format("{0},BIKE READY FOR SALE!#MOTO#{1}#{2}", mTip, icon, motoName);
                 }
             }
 
@@ -200,7 +200,7 @@ public class UserInfoParse : TUSingleton<UserInfoParse>
             {
                 string icon = string.Empty;
 
-                int prompt = levelUpInfo[tempIndex].prompt;
+                int prompt = levelUpInfo[oldLevelIndex].prompt;
                 if (prompt > 0)
                 {
                     if (prompt == 1)

@@ -9,7 +9,7 @@ public class Vehicle : BaseBehaviour
     public Vector3 speed = Vector3.zero;
     public float mileage = 0;
     public int hitBoundaryRes = 0;
-    public int hitBoundaryMask = 0;
+    public int hitBoundaryLayer = 0;
     public float disRight = 0;
     public int mLandIndex = 0;
     public int landIndex
@@ -35,17 +35,17 @@ public class Vehicle : BaseBehaviour
         if (MonoUtility.BoxCast(center, transformCached.forward, length, transformCached.right, distance, out boundaryHit, mask))
         {
             hitBoundaryRes = 1;
-            hitBoundaryMask = boundaryHit.collider.gameObject.layer;
+            hitBoundaryLayer = boundaryHit.collider.gameObject.layer;
         }
         else if (MonoUtility.BoxCast(center, transformCached.forward, length, -transformCached.right, distance, out boundaryHit, mask))
         {
             hitBoundaryRes = -1;
-            hitBoundaryMask = boundaryHit.collider.gameObject.layer;
+            hitBoundaryLayer = boundaryHit.collider.gameObject.layer;
         }
         else
         {
             hitBoundaryRes = 0;
-            hitBoundaryMask = 0;
+            hitBoundaryLayer = 0;
         }
 
         BoundaryCheckResult();
@@ -53,7 +53,7 @@ public class Vehicle : BaseBehaviour
 
     protected virtual void BoundaryCheckResult()
     {
-        if (hitBoundaryRes != 0 && hitBoundaryMask != 0)
+        if (hitBoundaryRes != 0 && hitBoundaryLayer != 0)
         {
             // Turning the wall normal 90 degrees about up gives the direction along the wall. The
             // bike is moved by the gap between that direction and its heading, scaled to one step.

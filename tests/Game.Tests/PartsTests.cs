@@ -168,7 +168,7 @@ namespace Game.Tests
             var front = new GameObject("chedeng_qian").AddComponent<LensFlare>();
             var rear = new GameObject("chedeng_hou").AddComponent<LensFlare>();
             wh.Utility.MonoUtility.AddComponent<LensFlareManager>(front.gameObject);
-            wh.Utility.MonoUtility.AddComponent<LensFlareManager>(rear.gameObject).isReserve = true;
+            wh.Utility.MonoUtility.AddComponent<LensFlareManager>(rear.gameObject).isReversed = true;
 
             float[] frontSeen = new float[4], rearSeen = new float[4];
             float[] yaws = { 30, 75, 180, 285 };

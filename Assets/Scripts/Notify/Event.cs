@@ -18,11 +18,11 @@ namespace Notify
         private class Pair
         {
             public object obj;
-            public StandardDelegate deleget;
+            public StandardDelegate handler;
 
             public Pair(object obj, StandardDelegate d){
                 this.obj = obj;
-                this.deleget = d;
+                this.handler = d;
             }
 
         }
@@ -38,7 +38,7 @@ namespace Notify
                 {
                     if (p.obj.Equals(obj))
                     {
-                        p.deleget += d;
+                        p.handler += d;
                         return;
                     }
                 }
@@ -46,10 +46,10 @@ namespace Notify
             }
 			else
 			{
-                List<Pair> dicfunc = new List<Pair>();
-                dicfunc.Add(new Pair(obj, d));
+                List<Pair> pairs = new List<Pair>();
+                pairs.Add(new Pair(obj, d));
 
-                eventsDic.Add(funcname, dicfunc);
+                eventsDic.Add(funcname, pairs);
 			}
         }
 
@@ -58,12 +58,12 @@ namespace Notify
 		/// means at least one pair ran. Handlers run synchronously over the pairs registered when
 		/// the fire began, and an exception stops the rest.
 		/// </summary>
-		public static bool fire(string funname, Args e){
-			if(eventsDic.ContainsKey(funname)){
+		public static bool fire(string funcname, Args e){
+			if(eventsDic.ContainsKey(funcname)){
 
-                foreach (Pair p in eventsDic[funname].ToArray())
+                foreach (Pair p in eventsDic[funcname].ToArray())
                 {
-                    p.deleget(e);
+                    p.handler(e);
                 }
 				return true;
 			}

@@ -41,14 +41,14 @@ namespace galmetra.SDK
         public void PurchaseSuccess(string result)
         {
             // int.Parse throws on a non-numeric result, and nothing here catches it.
-            var flag = int.Parse(result);
+            var id = int.Parse(result);
             Debugger.Log(string.Format("PurchaseSuccess result: {0}", result));
 
-            // Ids below 12 go to the shop page; 12 and above go to the flash sale page.
-            if (flag < 12)
-                ShopPage.PurchasCallback(flag);
+            // Ids below FlashSaleIndex go to the shop page; the rest go to the flash sale page.
+            if (id < FlashSalePage.FlashSaleIndex)
+                ShopPage.PurchasCallback(id);
             else
-                FlashSalePage.PurchaseCallback(flag);
+                FlashSalePage.PurchaseCallback(id);
         }
 
         public void GetServerTime(string serverTime)

@@ -144,10 +144,10 @@ namespace jalriNor.Legion.Routers.Common
             {
                 for (int i = 0; i < data.Length; i++)
                 {
-                    var keyw = data[i].ToString();
-                    for (int j = 0; j < achievmentsDic[keyw].Count; j++)
+                    var groupId = data[i].ToString();
+                    for (int j = 0; j < achievmentsDic[groupId].Count; j++)
                     {
-                        infos.Add(achievmentsDic[keyw][j].achievement);
+                        infos.Add(achievmentsDic[groupId][j].achievement);
                     }
                 }
             }
@@ -200,8 +200,8 @@ namespace jalriNor.Legion.Routers.Common
             {
                 for (int i = 0; i < data.Length; i++)
                 {
-                    var keyw = data[i].ToString();
-                    AchievementGroupCheckStart(keyw);
+                    var groupId = data[i].ToString();
+                    AchievementGroupCheckStart(groupId);
                 }
             }
 
@@ -248,8 +248,8 @@ namespace jalriNor.Legion.Routers.Common
             {
                 for (int i = 0; i < data.Length; i++)
                 {
-                    var keyw = data[i].ToString();
-                    AchievementGroupCheckEnd(keyw);
+                    var groupId = data[i].ToString();
+                    AchievementGroupCheckEnd(groupId);
                 }
             }
         }

@@ -97,14 +97,14 @@ namespace jalriNor.Legion.Routers.Common
             }
             if (type == DailyBonusType.CONTINUE)
             {
-                double strMs;
-                if (double.TryParse(Singleton<GameContext>.Instance.last_daily_bonus_claimed_date, out strMs))
+                double claimedMs;
+                if (double.TryParse(Singleton<GameContext>.Instance.last_daily_bonus_claimed_date, out claimedMs))
                 {
                     System.DateTime nowDate = nowMs.MSToDateTime();
-                    System.TimeSpan date = nowDate.Subtract(strMs.MSToDateTime());
+                    System.TimeSpan elapsed = nowDate.Subtract(claimedMs.MSToDateTime());
                     // In continuous mode, a cycle ends after mLimit days have passed since the
                     // last claim.
-                    if (date.TotalDays >= mLimit)
+                    if (elapsed.TotalDays >= mLimit)
                     {
                         GameContextProvider.SetKvPref(bonusKey, 0);
                     }
@@ -122,10 +122,10 @@ namespace jalriNor.Legion.Routers.Common
             }
             else if (type == DailyBonusType.UNCONTINUE)
             {
-                int now = GameContextProvider.GetKvPref<int>(bonusKey);
+                int value = GameContextProvider.GetKvPref<int>(bonusKey);
                 // In non-continuous mode, resets only once all mLimit bits are set. For 7 days
                 // that value is 127.
-                if (now == GetFlagMax(mLimit))
+                if (value == GetFlagMax(mLimit))
                 {
                     GameContextProvider.SetKvPref(bonusKey, 0);
                 }
@@ -213,14 +213,14 @@ namespace jalriNor.Legion.Routers.Common
 
         private static int GetGapDays(double nowMs)
         {
-            double strMs;
-            if (double.TryParse(Singleton<GameContext>.Instance.last_daily_bonus_claimed_date, out strMs))
+            double claimedMs;
+            if (double.TryParse(Singleton<GameContext>.Instance.last_daily_bonus_claimed_date, out claimedMs))
             {
-                System.DateTime ulocDate = strMs.MSToDateTime();
+                System.DateTime claimedDate = claimedMs.MSToDateTime();
                 System.DateTime nowDate = nowMs.MSToDateTime();
-                System.TimeSpan date = nowDate.Subtract(ulocDate);
+                System.TimeSpan elapsed = nowDate.Subtract(claimedDate);
                 // Truncated whole days. Example: 36 hours gives 1, and 23 hours gives 0.
-                return (int)date.TotalDays;
+                return (int)elapsed.TotalDays;
             }
             return -1;
         }
@@ -249,7 +249,7 @@ namespace jalriNor.Legion.Routers.Common
 		
 		
 		/// <summary>
-		/// Abs mProvider action base class
+		/// Base class of this provider's actions.
 		/// </summary>
 		public abstract class AbsDailyBonusAction
 		{

@@ -5,7 +5,7 @@ using jalriNor.Devs;
 namespace jalriNor.Legion.Routers.Common
 {
 	/// <summary>
-	/// Counts down a sale that ends sd milliseconds after the stored install date.
+	/// Counts down a sale that ends endOffsetMs milliseconds after the stored install date.
 	/// </summary>
 	public class FlashSaleProvider : AbsProvider
 	{
@@ -34,7 +34,7 @@ namespace jalriNor.Legion.Routers.Common
 		}
 		
 		
-		public static bool FlashSaleCountDown(double sd, double now, System.Action<double> func)
+		public static bool FlashSaleCountDown(double endOffsetMs, double now, System.Action<double> func)
 		{
 			// The literal string "null" marks an install date that was never set; the first call
 			// stores now as the install date.
@@ -42,12 +42,12 @@ namespace jalriNor.Legion.Routers.Common
 			{
 				GameContextProvider.SetKvPref<string>("game_install_date", now.ToString());
 			}
-			double value;
+			double installMs;
 			string dateStr = GameContextProvider.GetKvPref<string>("game_install_date");
-			if (double.TryParse(dateStr, out value))
+			if (double.TryParse(dateStr, out installMs))
 			{
-				// Seconds left. Example: install 1000, sd 60000, now 31000 gives 30.
-				double count = (value + sd - now)/1000f;
+				// Seconds left. Example: install 1000, endOffsetMs 60000, now 31000 gives 30.
+				double count = (installMs + endOffsetMs - now)/1000f;
 				// The callback is only invoked, and true only returned, while time remains.
 				if (count > 0)
 				{
@@ -78,7 +78,7 @@ namespace jalriNor.Legion.Routers.Common
 		
 		
 		/// <summary>
-		/// Abs mProvider action base class
+		/// Base class of this provider's actions.
 		/// </summary>
 		public class AbsFlashSaleAction
 		{
@@ -89,8 +89,8 @@ namespace jalriNor.Legion.Routers.Common
 		
 
 		/// <summary>
-		/// Expects data[0] as sd, data[1] as now, both boxed doubles, and data[2] as an optional
-		/// callback.
+		/// Expects data[0] as endOffsetMs, data[1] as now, both boxed doubles, and data[2] as an
+		/// optional callback.
 		/// </summary>
 		public class SetFlashSaleAction : AbsFlashSaleAction , IAction, IAction_Result, IAction_Result_0
 		{

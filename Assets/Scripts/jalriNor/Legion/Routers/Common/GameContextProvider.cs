@@ -61,7 +61,7 @@ namespace jalriNor.Legion.Routers.Common
         #region Action
 
         /// <summary>
-        /// Abs mProvider action base class
+        /// Base class of this provider's actions.
         /// </summary>
         public class AbsGameContextAction 
 		{
