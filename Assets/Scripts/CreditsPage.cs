@@ -13,7 +13,6 @@ public class CreditsPage : TTUIPage
     public override void Active()
     {
         base.Active();
-        // The title text is used as written.
         commonTopPage = TTUIPage.GetPageInstance<CommonTopPage>();
         commonTopPage.HideSetBackMoreGameBtn(true);
         commonTopPage.FreshPageName("CREDITES");

@@ -47,8 +47,8 @@ public class GameControllor : TUSingleton<GameControllor>
 		// Needs MotorParse.curMotor to be set before this scene starts, otherwise this line
 		// throws.
 		globalSpeedScale = 0.2778f * TUSingleton<MotorParse>.Singleton.curMotor.speedBase;
-		// Runs once a second from the start, so play_time counts whole seconds on the real clock
-		// of the scene; it is not tied to the ride itself.
+		// Runs once a second from the start on scaled game time, so play_time counts whole seconds
+		// of the scene, not only of the ride, and stops while the game is paused.
 		InvokeRepeating("CountGameTime", 0, 1);
 	}
 

@@ -334,8 +334,8 @@ public class GaragePage : TTUIPage
 
     #region 事件处理
     /// <summary>
-    /// Mirrors the buy button's check without spending anything. Unlike the button, it looks at
-    /// coins only when the cash price is zero.
+    /// Mirrors the buy button's check without spending anything: coins count only when there is
+    /// no cash price.
     /// </summary>
     public static bool CanPurcharse()
     {

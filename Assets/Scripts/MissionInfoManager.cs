@@ -219,7 +219,7 @@ public class MissionInfoManager : TUSingleton<MissionInfoManager>
 		//查看才出现次数最多的地图(按才出现次数最多的一帧)
 		Dictionary<string, int> tmpMapMaxDic = new Dictionary<string, int>();
 		// Sliding window of mapCount + 1 sections (the shown ones plus the next one being built).
-		// With 6 sections and mapCount 3 this checks windows 0-3 and 1-4; with mapCount + 1 or
+		// With 6 sections and mapCount 3 this checks windows 0-3, 1-4 and 2-5; with mapCount or
 		// fewer sections no window runs and mapMax stays empty.
 		for (int i = 0; i < missionInfoList.Count - mapCount; i++)
 		{

@@ -130,8 +130,8 @@ public class MotorParse : TUSingleton<MotorParse>
             {
                 get
                 {
-                    // The max uses 5 levels of step, while CurrentPR tops out at 4 steps at level
-                    // 5.
+                    // The max is 5 steps, which CurrentPR reaches at level 6, where IsMax turns
+                    // true.
                     return (int)Mathf.Ceil(LEVEL_MAX * this.array[3]);
                 }
             }

@@ -90,8 +90,8 @@ public class QuestPage : TTUIPage
         }
     }
     /// <summary>
-    /// Static so ModePage can call it without an instance. Any entry with fewer than three parts,
-    /// including an empty quest_state, throws on values[1].
+    /// Static so ModePage can call it without an instance. An entry with no '_', including an
+    /// empty quest_state, throws on values[1].
     /// </summary>
     public static bool HasBonusUngot()
     {

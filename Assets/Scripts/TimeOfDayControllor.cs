@@ -5,12 +5,12 @@ using wh.Utility;
 using jalriNor.Excel;
 using jalriNor.Legion.Routers;
 
+/// <summary>
+/// Sky, rain, screen-crack and speed-line effects for the current mission's time of day and
+/// weather.
+/// </summary>
 public class TimeOfDayControllor : TUSingleton<TimeOfDayControllor>
 {
-    /// <summary>
-    /// Sky, rain, screen-crack and speed-line effects for the current mission's time of day and
-    /// weather.
-    /// </summary>
     Transform sky;
     Renderer skyRenderer;
     Material skyMat;
